@@ -1,0 +1,108 @@
+using System.Collections;
+using UnityEngine;
+using System.Text;
+using System.Collections.Generic;
+public class Request{
+
+	public Request(){}
+
+	// REST apis requests for JSON data returning
+	public IEnumerator IPostData(string urlStr, string jsonDataPost, OnVrContentReady onReady){
+
+		urlStr = "https://api.vrcontent.example/rs/" + urlStr;
+
+		Dictionary<string, string> header = new Dictionary<string, string>();
+		header["Content-Type"] = "application/json";
+
+		// The JSON body is sent as UTF-8 bytes, since WWW posts raw bytes along with the headers
+		// given.
+		byte[] postBytes = Encoding.UTF8.GetBytes(jsonDataPost);
+		WWW www = new WWW(urlStr, postBytes, header);
+		// The coroutine waits here until the request ends, whether it succeeds or fails.
+		yield return www;
+
+		// A successful request waits one extra frame. Either way the callback runs next.
+		if (www.error == null) {
+			yield return null;
+		}
+		// onReady is called even when the request failed, so callers get whatever body text came
+		// back and must check it themselves.
+		onReady(www.text);
+	}
+
+
+	public IEnumerator PostPayData(string urlStr, string jsonDataPost, OnVrContentReady onReady){
+
+		urlStr = "https://4g.vrcontent.example/" + urlStr;
+
+		Dictionary<string, string> header = new Dictionary<string, string>();
+		header["Content-Type"] = "application/json";
+
+		byte[] postBytes = Encoding.UTF8.GetBytes(jsonDataPost);
+		WWW www = new WWW(urlStr, postBytes, header);
+		yield return www;
+
+		if (www.error == null) {
+			yield return null;
+		}
+		onReady(www.text);
+	}
+
+	public IEnumerator PostPayData(string urlStr, WWWForm form, OnVrContentReady onReady){
+
+		urlStr = "https://4g.vrcontent.example/" + urlStr;
+
+		WWW www = new WWW(urlStr, form);
+		yield return www;
+
+		if (www.error == null) {
+			yield return null;
+		}
+		onReady(www.text);
+	}
+
+	public IEnumerator IPostData(string urlStr, WWWForm form, OnVrContentReady onReady){
+		
+		urlStr = "https://api.vrcontent.example/rs/" + urlStr;
+		WWW www = new WWW(urlStr, form);
+		
+		yield return www;
+		if (www.error == null){
+			yield return null;
+		}
+			
+		onReady(www.text);
+	}
+
+	public IEnumerator TransmitPicture(string urlStr, WWWForm form, OnImageContentReady onReady){
+
+		urlStr = "https://api.vrcontent.example/rs/" + urlStr;
+		WWW www = new WWW(urlStr, form);
+
+		yield return www;
+		// On error the message is logged and the callback still runs with whatever texture WWW
+		// returns.
+		if (www.error != null){
+			Debug.Log(www.error);
+			yield return null;
+		}
+
+		onReady(www.texture);
+	}
+
+	// Not RESTapis just GET
+	public IEnumerator IGetData(string url, OnVrContentReady onReady){
+		WWW www = new WWW (url);
+		yield return www;
+		if (www.error != null) {
+			Debug.Log(www.error);
+			yield return null;
+		}
+		onReady(www.text);
+
+	}
+
+	public delegate void OnVrContentReady(string jsonResult);
+
+	public delegate void OnImageContentReady(Texture2D text);
+}
