@@ -3,6 +3,12 @@ using UnityEngine;
 public static class ConfigXY{
 
 	/// <summary>
+	/// Base URLs of the back end: the REST api and the payment service.
+	/// </summary>
+	public static string ApiUrl = "https://api.vrcontent.example/rs/";
+	public static string PayUrl = "https://4g.vrcontent.example/";
+
+	/// <summary>
 	/// Sent as userId with each redeem code.
 	/// </summary>
 	public static  string UserID;

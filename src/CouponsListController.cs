@@ -3,7 +3,6 @@ using Assets.Scripts.Common.AudioFrame;
 using LitJson;
 using Assets.Scripts.Common.AudioFrame.Core;
 using UnityEngine.UI;
-using Assets.Scripts.Entity;
 using System.Collections.Generic;
 
 /// <summary>

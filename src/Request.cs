@@ -9,7 +9,7 @@ public class Request{
 	// REST apis requests for JSON data returning
 	public IEnumerator IPostData(string urlStr, string jsonDataPost, OnVrContentReady onReady){
 
-		urlStr = "https://api.vrcontent.example/rs/" + urlStr;
+		urlStr = ConfigXY.ApiUrl + urlStr;
 
 		Dictionary<string, string> header = new Dictionary<string, string>();
 		header["Content-Type"] = "application/json";
@@ -33,7 +33,7 @@ public class Request{
 
 	public IEnumerator PostPayData(string urlStr, string jsonDataPost, OnVrContentReady onReady){
 
-		urlStr = "https://4g.vrcontent.example/" + urlStr;
+		urlStr = ConfigXY.PayUrl + urlStr;
 
 		Dictionary<string, string> header = new Dictionary<string, string>();
 		header["Content-Type"] = "application/json";
@@ -50,7 +50,7 @@ public class Request{
 
 	public IEnumerator PostPayData(string urlStr, WWWForm form, OnVrContentReady onReady){
 
-		urlStr = "https://4g.vrcontent.example/" + urlStr;
+		urlStr = ConfigXY.PayUrl + urlStr;
 
 		WWW www = new WWW(urlStr, form);
 		yield return www;
@@ -63,7 +63,7 @@ public class Request{
 
 	public IEnumerator IPostData(string urlStr, WWWForm form, OnVrContentReady onReady){
 		
-		urlStr = "https://api.vrcontent.example/rs/" + urlStr;
+		urlStr = ConfigXY.ApiUrl + urlStr;
 		WWW www = new WWW(urlStr, form);
 		
 		yield return www;
@@ -76,7 +76,7 @@ public class Request{
 
 	public IEnumerator TransmitPicture(string urlStr, WWWForm form, OnImageContentReady onReady){
 
-		urlStr = "https://api.vrcontent.example/rs/" + urlStr;
+		urlStr = ConfigXY.ApiUrl + urlStr;
 		WWW www = new WWW(urlStr, form);
 
 		yield return www;
