@@ -1,4 +1,6 @@
 // The host's set-up of the scene HomeScene (see Scenes.cs).
+using UnityEngine;
+
 namespace Player
 {
     public static partial class Scenes
@@ -7,5 +9,8 @@ namespace Player
         {
             Placeholder();
         }
+
+        /// <summary>The knowledge search and summary review panels, set up under HomePanal (HomeSceneExtras.cs).</summary>
+        static partial void HomeSceneExtras(GameObject homePanal);
     }
 }
