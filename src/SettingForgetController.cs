@@ -284,7 +284,7 @@ public class SettingForgetController : MonoBehaviour {
         if (PromptDialog == null)
         {
             PromptDialog = Instantiate(Resources.Load("Prefab/PromptDialog")) as GameObject;
-            PromptDialog.transform.SetParent(SettingPassWordBg.transform, false);
+            PromptDialog.transform.SetParent(SettingPassWordForgetBg.transform, false);
             PromptDialog.transform.localPosition = Vector3.zero;
             PromptDialog.transform.localScale = Vector3.one;
         }

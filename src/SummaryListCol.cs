@@ -58,8 +58,7 @@ public class SummaryListCol : MonoBehaviour
         jsonunit["subMaj"] = new JsonData();
         jsonunit["subMaj"]["majorid"] = 16;
         jsonunit["subMaj"]["subjectid"] = UserInfoManager.Instance.GetCurrGradeCode();
-        jsonunit["subMaj"]["vol"] = 0;//本期
-        UserInfoManager.Instance.GetCurrTermCode();
+        jsonunit["subMaj"]["vol"] = UserInfoManager.Instance.GetCurrTermCode();//本期
         jsonunit["textBook"] = new JsonData();
         jsonunit["textBook"]["id"] = 3;
         jsonunit["userStar"] = new JsonData();

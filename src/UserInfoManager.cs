@@ -52,11 +52,11 @@ public class UserInfoManager
         lvArray = lvArray.Replace("[", string.Empty).Replace("]", string.Empty);
         string[] lvs = lvArray.Split(',');
 		int j = 0;
-		// Scans from the top, so j is the highest index whose threshold is below currExp. If none
-		// is below, j stays 0.
+		// Scans from the top for the highest threshold below currExp; j is the one after it (the
+		// first not below currExp, the last at most). If none is below, j stays 0.
 		for (int i = lvs.Length - 1; i >= 0; i--) {
 			if(int.Parse(lvs[i])<currExp){
-				j=i;
+				j = i < lvs.Length - 1 ? i + 1 : i;
 				break;
 			}
 		}

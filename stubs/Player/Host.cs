@@ -36,6 +36,12 @@ namespace Player
             ConfigXY.ApiUrl = api;
             ConfigXY.PayUrl = pay;
             Engine.Reset(dataDir);
+            // The phone's SMS inbox: the code that user/getCode answers with (the SMS stand-in) is shown.
+            WWW.Replied = (url, text) =>
+            {
+                var sms = System.Text.RegularExpressions.Regex.Match(text ?? "", "\"data\":\"(\\d+)\"");
+                if (url.EndsWith("user/getCode") && sms.Success) Out.WriteLine("(SMS: 验证码 " + sms.Groups[1].Value + ")");
+            };
             toggleHandlers.Clear();
             Scenes.Register();
             Engine.LoadSceneNow("FirstScene");
@@ -58,7 +64,13 @@ namespace Player
             foreach (var root in Engine.Roots.OrderBy(r => r.activeSelf ? 0 : 1))
             {
                 if (root.name != parts[0]) continue;
-                Transform t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+                Transform t = root.transform;
+                // A part "NAME#N" is the N-th child named NAME: the copies a list lays out share one name.
+                foreach (string part in parts.Length == 1 ? new string[0] : parts[1].Split('/'))
+                {
+                    int k = part.LastIndexOf('#'), n = k < 0 ? 1 : int.Parse(part.Substring(k + 1));
+                    t = t?.Cast<Transform>().Where(c => c.name == (k < 0 ? part : part.Substring(0, k))).ElementAtOrDefault(n - 1);
+                }
                 if (t != null) return t.gameObject;
             }
             return null;
@@ -133,7 +145,8 @@ namespace Player
             return Find(path) ?? throw new ArgumentException("nothing at " + path);
         }
 
-        /// <summary>Presses the button at PATH: its click calls METHOD(ARG) on that object.</summary>
+        /// <summary>Presses the button at PATH: its click calls METHOD(ARG) on that object or, as a button wired to
+        /// its panel's script, on the nearest parent that has METHOD.</summary>
         void Tap(string rest)
         {
             string[] a = rest.Split(' ', 3);
@@ -147,7 +160,11 @@ namespace Player
             }
             object arg = null;
             if (a.Length > 2) arg = int.TryParse(a[2], out int n) ? (object)n : a[2];
-            go.SendMessage(a[1], arg);
+            // The click goes to the script with the handler: on the button, else the nearest parent (its panel).
+            bool Has(GameObject g) => g.components.Any(c => c is MonoBehaviour && Engine.FindMethod(c.GetType(), a[1]) != null);
+            GameObject to = go;
+            while (!Has(to) && to.transform.parent != null) to = to.transform.parent.gameObject;
+            (Has(to) ? to : go).SendMessage(a[1], arg);
             Engine.Frame();
         }
 

@@ -53,6 +53,9 @@ namespace UnityEngine
         /// <summary>Clears every object, timer and stored preference source: a fresh start of the player.</summary>
         public static void Reset(string dataPath)
         {
+            // The last run's objects read as destroyed, as after a restart, so a static holding one is null.
+            void Gone(GameObject go) { foreach (var t in go.transform.children) Gone(t.gameObject); foreach (var c in go.components) c.destroyed = true; go.destroyed = true; }
+            foreach (var r in roots) Gone(r);
             roots.Clear(); pendingDestroy.Clear(); coroutines.Clear(); invokes.Clear(); Log.Clear();
             pendingScene = null; ActiveScene = null; time = 0; frameCount = 0; QuitRequested = false;
             building = loadingPrefab = false;

@@ -156,7 +156,11 @@ namespace UnityEngine
         internal void WaitForResponse()
         {
             if (!task.Wait(TimeSpan.FromSeconds(10)) && failure == null) failure = "timed out";
+            if (!replied) { replied = true; if (Replied != null) Replied(url, body == null ? null : System.Text.Encoding.UTF8.GetString(body)); }
         }
+        bool replied;
+        /// <summary>For the host (the phone): each reply's URL and body, once, on the frame that reads it.</summary>
+        internal static Action<string, string> Replied;
 
         public bool isDone { get { return task.IsCompleted; } }
         public string error { get { WaitForResponse(); return failure; } }

@@ -79,7 +79,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        bool _isOn;
+        [SerializeField] bool _isOn;   // serialized as Unity's m_IsOn, so a copy keeps its state
         public ToggleGroup group;
         public bool isOn
         {
