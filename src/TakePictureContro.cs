@@ -257,12 +257,29 @@ public class TakePictureContro : MonoBehaviour
 
     public void ClickCanel()
     {
-
+        GetCurrent_WebCamTexture().Stop();
+        gameObject.SetActive(false);
     }
 
+    /// <summary>
+    /// Uploads the taken picture; the picture that comes back is shown on the user picture panel,
+    /// this panel's parent.
+    /// </summary>
     public void ClickSubmit()
     {
+        WWWForm form = new WWWForm();
+        form.AddField("userId", ConfigXY.UserID);
+        form.AddField("examId", PlayerPrefs.GetInt("ExampleId"));
+        form.AddBinaryData("file", PictureContent.sprite.texture.EncodeToPNG(), "picture.png", "image/png");
+        StartCoroutine(new Request().TransmitPicture("exam/upImg", form, OnPictureReady));
+    }
 
+    private void OnPictureReady(Texture2D tex)
+    {
+        transform.parent.GetComponent<PractiseUserImgSelectCol>().userSelectImg.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
+        // The taking buttons come back for the next time the panel opens.
+        ClickAgain();
+        ClickCanel();
     }
 
     /// <summary>
