@@ -154,7 +154,7 @@ public class PraticeScrollView : MonoBehaviour
                         if (practiseResult.data[i].exams[j].state.nd != 3)
                         {
                             itemObj.GetComponent<PracticeListController>()
-                                .setItemValue(i, j, titleStr, practiseResult.data[i].exams[j].state.tsOk);
+                                .setItemValue(i, j, titleStr, practiseResult.data[i].exams[j].star);
                         }
                         else
                         {

@@ -96,7 +96,7 @@ public class Backend
         sigleConsumeCoin = "0", currentCoin = u.Gold, visitTime = u.Days.LastOrDefault() ?? "",
     };
 
-    /// <summary>ExamsItem with the user's stars (state.tsOk carries them too: the practice list shows tsOk as stars).</summary>
+    /// <summary>ExamsItem with the user's stars; state.tsOk the evaluation status (StateModel): 0 evaluated (a record kept), 1 not yet.</summary>
     object ExamItem(User u, Exam e)
     {
         int star = u != null && u.Stars.TryGetValue(e.Id, out var s) ? s : 0;
@@ -106,7 +106,7 @@ public class Backend
         {
             id = e.Id, text = e.Title, playUrl = e.Example?.PlayUrl, summary = e.Example?.Sum, speak = (string)null,
             analysis = (string)null, star, vip = e.Vip, exp = e.Exp, coin = e.Coin,
-            chapterName = e.Chapter.Name + " " + e.Title, state = new { tsOk = star, nd = e.Nd },
+            chapterName = e.Chapter.Name + " " + e.Title, state = new { tsOk = u != null && u.Stars.ContainsKey(e.Id) ? 0 : 1, nd = e.Nd },
             sum = sum == null ? null : new { yourFind = sum.YourFind, yourStudy = sum.YourStudy, yourInspiration = sum.YourInspiration },
         };
     }
