@@ -110,11 +110,12 @@ public class CdKeyCol : MonoBehaviour {
 			PromptDialog.GetComponent<PromptDialogCol>().SetDialogText(baseModel.message);
 			BuyVipCol buyvipcol = VIPMain.transform.Find("VIPImg").GetComponent<BuyVipCol>();
 			// Redeeming membership also sets the stored vip flag and the profile badge. Both
-			// branches reload the practice list.
+			// branches reload the practice list; the home scene has none, so there it is skipped.
 			if(!buyvipcol.isChapterView){
 				UserInfoManager.Instance.updateLoaclUserInfo("vip","true");
 				VIPMain.transform.parent.Find("UserInfo").Find("UserInfoBg(Clone)").GetComponent<UserInfoColtroller>().setVIP(true);
-				VIPMain.transform.parent.Find("UserInfo").Find("PracticeScrollRect").GetComponent<PraticeScrollView>().PostRquest();
+				Transform practiceScrollRect = VIPMain.transform.parent.Find("UserInfo").Find("PracticeScrollRect");
+				if(practiceScrollRect != null) practiceScrollRect.GetComponent<PraticeScrollView>().PostRquest();
 			}else{
 				VIPMain.transform.parent.Find("UserInfo").Find("PracticeScrollRect").GetComponent<PraticeScrollView>().PostRquest();
 			}
