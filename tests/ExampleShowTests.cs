@@ -16,23 +16,13 @@ namespace Tests
             S = P + "SummaryImg/", R = P + "PractiseResultBg/", A = R + "AnalisysImage/", U = P + "PractiseUserImgSelect/",
             C = U + "TakePicture/", V = "Canvas/RawImage/", PI = "Canvas/PromptInfomation/";
 
-        static string Post(TestHost t, string path, string body)
-        {
-            using var http = new HttpClient();
-            return http.PostAsync(t.Host.Server.ApiUrl + path, new StringContent(body, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
-        }
-
         /// <summary>Signs in as RecordNumber stores it, stores what the exam pop-up stores, loads ExampleShow.</summary>
         static TestHost Open(int exam, float video = 0.5f, int exp = 20, int gold = 10)
         {
             ExampleShowManager.IsSelect = ExampleShowManager.IsSelectPref = false;
             SummaryImgCol.IsSelect = SummaryImgCol.IsSelectSum = SummaryImgCol.IsSelectPref = false;
             MediaPlayerCtrl.length = video;
-            var t = new TestHost();
-            var login = JsonUtility.FromJson<LoginResult>(Post(t, "user/login", "{\"mobile\":\"13800000000\",\"password\":\"12345678\",\"userType\":0}"));
-            ConfigXY.UserID = login.data.id.ToString();
-            PlayerPrefs.SetString(ConfigXY.USER_LVS, "[" + string.Join(",", login.lvs) + "]");
-            UserInfoManager.Instance.saveUserData(login.data);
+            var t = new TestHost().SignIn();
             PlayerPrefs.SetInt("ExampleId", exam);
             PlayerPrefs.SetInt("goldCount", gold);
             PlayerPrefs.SetInt("empiricalVal", exp);
@@ -98,7 +88,7 @@ namespace Tests
             using var t = Open(102).Run("wait 1", "type " + S + "TextQuesion 符号容易错", "type " + S + "TextLearn 数轴", "type " + S + "TextRevelation 先定符号",
                 "tap " + S + "BtnCommit BtnCommitClick");
             Assert.True(Played(t, "SoundFourthStep"));
-            Assert.Contains("\"yourFind\":\"符号容易错\",\"yourStudy\":\"数轴\",\"yourInspiration\":\"先定符号\"", Post(t, "exam/cp/q/exam", "{\"userId\":1,\"id\":1}"));
+            Assert.Contains("\"yourFind\":\"符号容易错\",\"yourStudy\":\"数轴\",\"yourInspiration\":\"先定符号\"", t.Post("exam/cp/q/exam", "{\"userId\":1,\"id\":1}"));
             Assert.StartsWith("第四步", TestHost.Text(P + "PromptInfomationView2/TextInfomation"));
             t.Run("tap " + P + "PromptInfomationView2/BtnDoExercise BtnDoExercises");
             Assert.False(TestHost.Active(S));

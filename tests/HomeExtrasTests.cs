@@ -25,11 +25,7 @@ namespace Tests
         {
             var t = new TestHost();
             if (before != null) Post("user/updateExpStar", before);
-            var r = JsonUtility.FromJson<LoginResult>(Post("user/login", "{\"mobile\":\"" + mobile + "\",\"password\":\"12345678\",\"userType\":0}"));
-            ConfigXY.UserID = r.data.id.ToString();
-            PlayerPrefs.SetString(ConfigXY.USER_LVS, "[" + string.Join(",", r.lvs) + "]");
-            UserInfoManager.Instance.saveUserData(r.data);
-            return t.Run("scene HomeScene", "wait 1");
+            return t.SignIn(mobile).Run("scene HomeScene", "wait 1");
         }
 
         static string[] Texts(string path) { return TestHost.Find(path).GetComponentsInChildren<Text>().Select(x => x.text).ToArray(); }
@@ -42,7 +38,6 @@ namespace Tests
             var r = JsonUtility.FromJson<CouponsListResult>(Post("discount/getDiscountsById", "{\"userId\":" + id + "}"));
             return r.data.chapterDisCountList.Count + r.data.termDisCountList.Count;
         }
-        static void NoExceptions() { Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Exception")); }
 
         [Fact]
         public void StudySummaryShowsRatesAndCyclesTheExamsToPractise()
@@ -69,7 +64,7 @@ namespace Tests
             Assert.False(Enabled(S + "BtnRefresh") || Enabled(S + "TextContentTitle"));
             t.Run("tap " + Sum + " BtnCancleClick");
             Assert.False(TestHost.Active(Sum));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact]
@@ -101,7 +96,7 @@ namespace Tests
             Assert.False(TestHost.Active(Store));
             Assert.Equal(new[] { "8", "100" }, Texts(My + "HorizontalLayout" + Tile));
             Assert.False(TestHost.Active(My + "EmptyChapter"));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact]
@@ -146,7 +141,7 @@ namespace Tests
             Assert.False(web.shown || TestHost.Active(Search + "/ContentPages"));
             t.Run("type " + Search + "/SearchPages/InputField/Text 绝对值", "tap " + Search + " clickSearchButton", "wait 1", "tap " + Search + " onClickBack1");
             Assert.False(web.shown || TestHost.Active(Search));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact]
@@ -172,7 +167,7 @@ namespace Tests
             t.Run("tap " + Rev + " OnClickBack", "tap " + Rev + " OnClickRightBtn", "wait 1", "tap " + Item + " OnClick");
             Assert.Equal(new[] { "整式", "合并同类项I", "合并同类项II" }, Texts(L + "ContentLayout"));
             Assert.True(TestHost.Active(Rev + "/SummaryList") && !TestHost.Active(Rev + "/SummaryDetail"));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact]

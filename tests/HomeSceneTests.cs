@@ -20,13 +20,8 @@ namespace Tests
         /// the sound toggles), then loads HomeScene.</summary>
         static TestHost Home(string mobile = "13800000000", string lvs = null)
         {
-            var t = new TestHost();
-            var www = new WWW(ConfigXY.ApiUrl + "user/login", Encoding.UTF8.GetBytes("{\"mobile\":\"" + mobile + "\",\"password\":\"12345678\",\"userType\":0}"),
-                new Dictionary<string, string> { { "Content-Type", "application/json" } });
-            var r = JsonUtility.FromJson<LoginResult>(www.text);
-            ConfigXY.UserID = r.data.id.ToString();
-            PlayerPrefs.SetString(ConfigXY.USER_LVS, lvs ?? "[" + string.Join(",", r.lvs) + "]");
-            UserInfoManager.Instance.saveUserData(r.data);
+            var t = new TestHost().SignIn(mobile);
+            if (lvs != null) PlayerPrefs.SetString(ConfigXY.USER_LVS, lvs);
             PlayerPrefs.SetInt("MusicToogle", 1);
             PlayerPrefs.SetInt("EffectToogle", 1);
             return t.Run("scene HomeScene", "wait 1");
@@ -36,7 +31,6 @@ namespace Tests
         static Transform Child(string path, int i) { return TestHost.Find(path).transform.GetChild(i); }
         static float Bar(string path) { return TestHost.Get<Slider>(path).value; }
         static string Sprite(string path) { var s = TestHost.Get<Image>(path).sprite; return s == null ? null : s.name; }
-        static void NoExceptions() { Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Exception")); }
 
         [Fact]
         public void ChapterListShowsTheStoredTermAndOpensAChapter()
@@ -46,7 +40,7 @@ namespace Tests
             Assert.Equal(new[] { "第一章", "相交线与平行线", "9", "2" }, Texts(Child(Items, 0)));
             Assert.Equal(new[] { "第二章", "实数", "9", "0" }, Texts(Child(Items, 1)));
             Assert.Null(TestHost.Find(H + "Loading(Clone)"));
-            NoExceptions();
+            TestHost.NoExceptions();
             t.Run("tap " + Items + "/UnitItem(Clone) onUnitClicked", "wait 1");
             Assert.Equal("practicescene", Engine.ActiveScene);
             Assert.Equal(3, PlayerPrefs.GetInt("unitId"));
@@ -62,7 +56,7 @@ namespace Tests
             Assert.True(TestHost.Active(Hdr + "GeneralUser") && !TestHost.Active(Hdr + "VipUser"));
             Assert.Equal(20, PlayerPrefs.GetInt("shareAppGetCoin"));
             Assert.Equal(10, PlayerPrefs.GetInt("shareExampleGetCoin"));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact]
@@ -70,7 +64,7 @@ namespace Tests
         {
             using (Home("13800000004")) Assert.Equal("138****0004", TestHost.Text(Hdr + "NickName"));
             using (Home("13800000002")) Assert.True(TestHost.Active(Hdr + "VipUser") && !TestHost.Active(Hdr + "GeneralUser"));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact]
@@ -96,7 +90,7 @@ namespace Tests
             Assert.Equal(new[] { "5", "Lv.1", "138****0004", "2", "累计学习1天" }, Texts(fifth));
             t.Run("tap " + H + "RankListBg(Clone) BtnCancleClick");
             Assert.False(TestHost.Active(H + "RankListBg(Clone)"));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact]
@@ -129,7 +123,7 @@ namespace Tests
             t.Run("tap " + Unit + " btnSettingClick", "tap " + Set + " BtnQuitClick", "wait 0.5");
             Assert.Equal("FirstScene", Engine.ActiveScene);
             Assert.Equal("", PlayerPrefs.GetString(ConfigXY.USER_INFO));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact]
@@ -141,7 +135,7 @@ namespace Tests
             Assert.Equal("学霸小明", TestHost.Text(Hdr + "NickName"));
             Assert.Equal("学霸小明", UserInfoManager.Instance.GetUserData().nickname);
             Assert.False(TestHost.Active(Nick));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact]
@@ -155,7 +149,7 @@ namespace Tests
             t.Run("tap " + Nick + " BtnSaveClick", "wait 0.5");
             Assert.Equal("昵称不能为空", TestHost.Text(Nick + "/PromptDialog(Clone)/PromptImg/DialogText"));
             Assert.Equal("小明", TestHost.Text(Hdr + "NickName"));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact]
@@ -179,7 +173,7 @@ namespace Tests
             Assert.False(TestHost.Active(H + "EditUserPictureBg(Clone)"));
             Assert.Equal(3, TestHost.Get<Image>(Img + "UserPic").sprite.texture.width);
             Assert.Equal(3, TestHost.Get<Image>(Hdr + "UserPicBg/UserPic").sprite.texture.width);
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact]
@@ -191,7 +185,7 @@ namespace Tests
             Assert.True(TestHost.Active(Opinion));
             t.Run("wait 0.6");
             Assert.False(TestHost.Active(H + "OpinionFeedbackBg(Clone)"));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact]
@@ -205,7 +199,7 @@ namespace Tests
             t.Run("tap " + Opinion + " BtnSubmitClick", "wait 2");
             Assert.Equal("请输入您的意见或建议！", TestHost.Text(Prompt));
             Assert.True(TestHost.Active(Opinion));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact]
@@ -229,7 +223,7 @@ namespace Tests
             t.Run("tap " + Help + " ClickClose", "tap " + Unit + " BtnOpenHelp");
             Assert.True(TestHost.Active(Learn + "Image1") && TestHost.Active(Learn + "ArrowLeftGray") && !TestHost.Active(Raid + "Image6"));
             Assert.Equal(1, TestHost.Find(Learn.TrimEnd('/')).GetComponentsInChildren<Image>().Count(i => i.name.StartsWith("Image")));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact]
@@ -241,7 +235,7 @@ namespace Tests
             Assert.Equal("320", TestHost.Text(Hdr + "GoldCount"));
             Assert.Equal("320", PlayerPrefs.GetString(ConfigXY.USER_GOLD));
             Assert.False(TestHost.Active(H + "ShareDialog(Clone)"));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
     }
 }

@@ -17,17 +17,7 @@ namespace Tests
         /// (UnitListControll), then loads practicescene.</summary>
         static TestHost Open(string mobile, int chapter)
         {
-            var t = new TestHost();
-            string body = "{\"mobile\":\"" + mobile + "\",\"password\":\"12345678\",\"userType\":0}";
-            using (var http = new HttpClient())
-            {
-                string json = http.PostAsync(t.Host.Server.ApiUrl + "user/login", new StringContent(body, Encoding.UTF8, "application/json"))
-                    .Result.Content.ReadAsStringAsync().Result;
-                var login = JsonUtility.FromJson<LoginResult>(json);
-                ConfigXY.UserID = login.data.id.ToString();
-                PlayerPrefs.SetString(ConfigXY.USER_LVS, "[" + string.Join(",", login.lvs) + "]");
-                UserInfoManager.Instance.saveUserData(login.data);
-            }
+            var t = new TestHost().SignIn(mobile);
             PlayerPrefs.SetInt("unitId", chapter);
             PlayerPrefs.SetString("unitName", "第一章\n有理数");
             return t.Run("scene practicescene", "wait 1");

@@ -16,26 +16,16 @@ namespace Tests
             BackGround = "PracticePanal/BackGround", ChapterVip = BackGround + "/BuyChapterVIPBg(Clone)/VIPImg",
             Scroll = BackGround + "/UserInfo/PracticeScrollRect/HorizontalLayout";
 
-        static string Post(TestHost t, string path, string json)
-        {
-            using var http = new HttpClient();
-            return http.PostAsync(t.Host.Server.ApiUrl + path, new StringContent(json, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
-        }
-
         /// <summary>Signs in as the app does (RecordNumber) and loads the scene; for practicescene with chapter 1 stored as the chapter list does.</summary>
         static TestHost Open(string mobile, string scene = "HomeScene")
         {
-            var t = new TestHost();
-            var login = JsonUtility.FromJson<LoginResult>(Post(t, "user/login", "{\"mobile\":\"" + mobile + "\",\"password\":\"12345678\",\"userType\":0}"));
-            ConfigXY.UserID = login.data.id.ToString();
-            PlayerPrefs.SetString(ConfigXY.USER_LVS, "[" + string.Join(",", login.lvs) + "]");
-            UserInfoManager.Instance.saveUserData(login.data);
+            var t = new TestHost().SignIn(mobile);
             PlayerPrefs.SetInt("unitId", 1);
             PlayerPrefs.SetString("unitName", "第一章\n有理数");
             return t.Run("scene " + scene, "wait 1");
         }
 
-        static bool ServerVip(TestHost t) { return JsonUtility.FromJson<LoginResult>(Post(t, "user/info", "{\"id\":" + ConfigXY.UserID + "}")).data.vip == "true"; }
+        static bool ServerVip(TestHost t) { return JsonUtility.FromJson<LoginResult>(t.Post("user/info", "{\"id\":" + ConfigXY.UserID + "}")).data.vip == "true"; }
         static bool HeaderVip(string header) { return TestHost.Get<UserInfoColtroller>(header).vipUser.gameObject.activeInHierarchy; }
 
         /// <summary>The texts of the prompt dialogs shown under a panel.</summary>
@@ -56,7 +46,6 @@ namespace Tests
             return string.Concat(TestHost.Find(panel + "/CdKeyPanel/HorizontalLayoutCdKey").transform.Cast<Transform>().Select(s => s.Find("PhoneNum").GetComponent<Text>().text));
         }
 
-        static void NoExceptions() { Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Exception")); }
 
         [Fact] // job 1
         public void HeaderVipButtonShowsTheCourseAndItsPricesAndPayOpensThePickerWithTheAmount()
@@ -70,7 +59,7 @@ namespace Tests
             t.Run("tap " + Picker + "/BtnCancle OnCancleClick", "tap " + Vip + "/BuyVIPPanel/BtnCancle BtnCancleClick", "wait 1");
             Assert.Null(TestHost.Find("HomePanal/CouponsUsingDialog(Clone)"));
             Assert.Null(TestHost.Find("HomePanal/BuyVIPBg(Clone)"));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact]
@@ -103,7 +92,7 @@ namespace Tests
             t.Run("wait 1.1");
             Assert.Null(TestHost.Find("HomePanal/BuyVIPBg(Clone)"));
             Assert.False(TestHost.Active(Picker));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact]
@@ -118,7 +107,7 @@ namespace Tests
         public void PickerListsCouponsOfThePurchasesKindAndChargesAmountTimesRate()
         {
             using var t = Open("13800000000", "practicescene");
-            Post(t, "discount/userPurchaseDiscount", "{\"user_id\":1,\"dis_id\":1}");
+            t.Post("discount/userPurchaseDiscount", "{\"user_id\":1,\"dis_id\":1}");
             t.Run("tap " + Scroll + "/CloudItem(Clone)#5 onLessonClicked", "wait 1");
             Assert.Equal(new[] { "第一章\n有理数", "现价￥50元", "原价￥68元" },
                 new[] { "ChapterNameText", "ChapterPriceCurrText", "ChapterPriceText" }.Select(n => TestHost.Text(ChapterVip + "/BuyVIPPanel/ChapterInfro/" + n)));
@@ -137,7 +126,7 @@ namespace Tests
             Assert.Equal("￥299 支付", TestHost.Text(picker + "/BtnPayment/PaymentText"));
             Assert.True(TestHost.Active(picker + "/EmptyCoupons"));
             Assert.Equal(0, TestHost.Find(picker + "/HorizontalLayout").transform.childCount);
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact] // job 3, issue 10 item 6
@@ -154,7 +143,7 @@ namespace Tests
             Assert.True(ServerVip(t));
             t.Run("wait 1.1");
             Assert.False(TestHost.Active(Vip));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact] // job 3: the keypad and the server's refusals
@@ -185,7 +174,7 @@ namespace Tests
             t.Run("wait 3", "tap " + Vip + "/CdKeyPanel/BtnCancel BtnCancleClick");
             Assert.True(TestHost.Active(Vip + "/BuyVIPPanel"));
             Assert.False(TestHost.Active(Vip + "/CdKeyPanel"));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact] // job 3 on the chapter panel
@@ -202,7 +191,7 @@ namespace Tests
             Assert.False(UserInfoManager.Instance.IsVip());
             t.Run("wait 1.1");
             Assert.False(TestHost.Active(ChapterVip));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact] // job 4
@@ -215,7 +204,7 @@ namespace Tests
             Assert.False(TestHost.Active(Store));
             Assert.False(TestHost.Active(Picker + "/EmptyCoupons"));
             Assert.Equal("9", TestHost.Text(Picker + "/HorizontalLayout/CouponsItem(Clone)/CouponsText"));
-            NoExceptions();
+            TestHost.NoExceptions();
         }
 
         [Fact] // job 5
