@@ -2,8 +2,6 @@
 // enters it, signed in as seeded user 1 (stars 101:3 102:2 103:1, 350 exp, 300 gold).
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;

@@ -1,9 +1,5 @@
 // HomeScene (issue 5) and its level bar (issue 10, item 1), through the scene as the player sets it up.
-using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -155,24 +151,14 @@ namespace Tests
         [Fact]
         public void ChosenAvatarIsSavedAndShownInBothPictures()
         {
-            var tcp = new TcpListener(IPAddress.Loopback, 0);
-            tcp.Start();
-            string url = "http://127.0.0.1:" + ((IPEndPoint)tcp.LocalEndpoint).Port + "/avatar.png";
-            tcp.Stop();
-            using var web = new HttpListener();
-            web.Prefixes.Add(url.Replace("avatar.png", ""));
-            web.Start();
-            System.Threading.Tasks.Task.Run(() =>
-            {
-                while (web.IsListening) { var c = web.GetContext(); c.Response.OutputStream.Write(new Texture2D(3, 2).EncodeToPNG()); c.Response.Close(); }
-            });
-
-            using var t = Home().Run("tap " + Unit + " btnSettingClick", "tap " + Set + " BtnUserPicClick", "wait 0.5",
+            using var t = Home();
+            string url = t.Host.Server.ApiUrl.Replace("/rs/", "/img/2.png");
+            t.Run("tap " + Unit + " btnSettingClick", "tap " + Set + " BtnUserPicClick", "wait 0.5",
                 "tap " + H + "EditUserPictureBg(Clone) BtnAvatarClick " + url, "wait 0.5");
             Assert.Equal(url, UserInfoManager.Instance.GetUserData().avatar);
             Assert.False(TestHost.Active(H + "EditUserPictureBg(Clone)"));
-            Assert.Equal(3, TestHost.Get<Image>(Img + "UserPic").sprite.texture.width);
-            Assert.Equal(3, TestHost.Get<Image>(Hdr + "UserPicBg/UserPic").sprite.texture.width);
+            Assert.Equal(4, TestHost.Get<Image>(Img + "UserPic").sprite.texture.width);
+            Assert.Equal(4, TestHost.Get<Image>(Hdr + "UserPicBg/UserPic").sprite.texture.width);
             TestHost.NoExceptions();
         }
 

@@ -1,7 +1,5 @@
 // The practice path (practicescene): jobs 1-4 of issue 8 and issue 10 item 2, signed in as a seeded user.
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;

@@ -1,8 +1,6 @@
 // VIP purchase, coupons at payment, redeem codes, iOS purchase: jobs 1-5 of issue 7 and issue 10 item 6,
 // signed in as a seeded user.
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;

@@ -22,6 +22,7 @@ namespace Player
             }
             TextReader input = script == null ? Console.In : new StreamReader(script);
             using var host = new Host(data, api, pay, Console.Out);
+            if (host.Server != null) Console.WriteLine("(back end stand-in at " + host.Server.ApiUrl.Replace("rs/", "") + ")");
             PrintLog(host);
             string line;
             while ((line = input.ReadLine()) != null)

@@ -24,7 +24,8 @@ public class StandInServer : IDisposable
     {
         dataFile ??= Path.Combine(Path.GetDirectoryName(typeof(StandInServer).Assembly.Location) is { Length: > 0 } dir
             ? dir : AppContext.BaseDirectory, "data.json");
-        var backend = new Backend(Data.Load(dataFile), () => AcceptAppleReceipts);
+        var data = Data.Load(dataFile);
+        var backend = new Backend(data, () => AcceptAppleReceipts);
 
         // An empty builder reads no settings, environment or command line: only what is set here.
         var builder = WebApplication.CreateEmptyBuilder(new WebApplicationOptions());
@@ -33,12 +34,17 @@ public class StandInServer : IDisposable
         app = builder.Build();
         app.UseRouting();
         backend.Map(app);
+        // The avatar host: every picture under img/ is the same plain one.
+        string avatar = Path.Combine(Path.GetDirectoryName(dataFile), "avatar.png");
+        app.MapGet("/img/{name}", (string name) => Results.File(avatar, "image/png"));
         app.StartAsync().GetAwaiter().GetResult();
 
         var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
         var bound = new Uri(address).Port;
         ApiUrl = $"http://127.0.0.1:{bound}/rs/";
         PayUrl = $"http://127.0.0.1:{bound}/pay/";
+        // Seeded avatars name a picture of the avatar host (img/…): they point at this server.
+        foreach (var u in data.Users.Where(u => u.Avatar != null && u.Avatar.StartsWith("img/"))) u.Avatar = $"http://127.0.0.1:{bound}/" + u.Avatar;
     }
 
     /// <summary>Starts listening on http://127.0.0.1:port (0 = a free port) and returns once it listens.</summary>
