@@ -68,8 +68,5 @@ namespace Player
             var source = Add<AudioSource>(go);
             return Add<AudioFrame>(go, a => a._audioSource = source);
         }
-
-        /// <summary>A scene not set up yet: its music only.</summary>
-        static void Placeholder() { GameMusic(); }
     }
 }

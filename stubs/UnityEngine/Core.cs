@@ -201,7 +201,7 @@ namespace UnityEngine
     public class Transform : Component, IEnumerable
     {
         internal readonly List<Transform> children = new List<Transform>();
-        Transform _parent;
+        internal Transform _parent;
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
         public Quaternion rotation = Quaternion.identity;
@@ -249,7 +249,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool _enabled = true;
+        internal bool _enabled = true;   // set directly (no OnEnable/OnDisable) when copied or loaded
         public bool enabled
         {
             get { return _enabled; }
@@ -335,14 +335,16 @@ namespace UnityEngine
                 if (c is Transform) continue;
                 var nc = (Component)Activator.CreateInstance(c.GetType(), true);
                 nc.gameObject = go;
-                if (c is Behaviour b) ((Behaviour)nc).SetEnabledSilently(b.enabled);
+                if (c is Behaviour b) ((Behaviour)nc)._enabled = b._enabled;
                 go.components.Add(nc);
                 map[c] = nc;
             }
             foreach (var child in src.transform.children)
             {
                 var cc = CopyTree(child.gameObject, map);
-                cc.transform.SetParentSilently(dt);
+                Engine.roots.Remove(cc);
+                cc.transform._parent = dt;
+                dt.children.Add(cc.transform);
             }
             return go;
         }
@@ -388,20 +390,6 @@ namespace UnityEngine
                 return copy;
             }
             return null;
-        }
-    }
-
-    static class Silent
-    {
-        internal static void SetEnabledSilently(this Behaviour b, bool value)
-        {
-            typeof(Behaviour).GetField("_enabled", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(b, value);
-        }
-        internal static void SetParentSilently(this Transform t, Transform p)
-        {
-            Engine.roots.Remove(t.gameObject);
-            typeof(Transform).GetField("_parent", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t, p);
-            p.children.Add(t);
         }
     }
 }

@@ -252,7 +252,7 @@ namespace UnityEngine
             {
                 string typeName = (string)spec["type"];
                 Component c = typeName == "RectTransform" ? go.transform : go.AddComponent(FindType(typeName));
-                if (c is Behaviour b && spec["enabled"] != null) b.SetEnabledSilently((bool)spec["enabled"]);
+                if (c is Behaviour b && spec["enabled"] != null) b._enabled = (bool)spec["enabled"];
                 pending.Add((c, spec));
             }
             foreach (JObject child in (JArray)json["children"] ?? new JArray()) Node(child, go.transform, pending);
