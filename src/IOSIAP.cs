@@ -135,6 +135,7 @@ public class IOSIAP : MonoBehaviour
     public void BuyProductClick(string priductid)
     {
         product = priductid;
+        PlayerPrefs.SetString("productID", priductid);
         if (!IsProductAvailable()) //产品可用性 
         {
             Debug.Log("无法购买此商品！请联系客服！");

@@ -46,7 +46,7 @@ public class PhoneLogin : MonoBehaviour
             loginButton.SetActive(true);
         }
         //音乐音效 开关 初始状态为开启状态
-        if(PlayerPrefs.GetInt("MusicToogle")!=-1)
+        if(PlayerPrefs.GetInt("MusicToogle")==0 && PlayerPrefs.GetInt("EffectToogle")==0)
         {
             PlayerPrefs.SetInt("MusicToogle", 1);
             PlayerPrefs.SetInt("EffectToogle", 1);

@@ -122,6 +122,22 @@ namespace Tests
             TestHost.NoExceptions();
         }
 
+        [Fact] // issue 14 item 1: PhoneLogin.Start turns the switches on only while no choice is stored
+        public void SoundEffectsSwitchedOffStayOffAfterARestart()
+        {
+            using var t = new TestHost().SignIn();
+            Assert.Equal(1, PlayerPrefs.GetInt("EffectToogle"));
+            t.Run("scene HomeScene", "wait 1", "tap " + Unit + " btnSettingClick", "wait 1", "tap " + Set + " BtnVolumeClick");
+            t.Restart().Run("tap Canvas/StartPanel/studyButton clickStudy HomeScene", "wait 1", "tap " + Unit + " btnSettingClick", "wait 1");
+            Assert.Equal(-1, PlayerPrefs.GetInt("EffectToogle"));
+            Assert.Equal("voice_01", Sprite(Img + "VolumeImg"));
+            Assert.Equal("Sound_01", Sprite(Img + "MusicImg"));
+            var music = TestHost.Get<AudioSource>("GameMusic");
+            music.lastOneShot = null;
+            t.Run("tap " + Set + " BtnMusicClick", "wait 0.1");
+            Assert.Null(music.lastOneShot);
+        }
+
         [Fact]
         public void NewNicknameShowsInSettingsAndHeader()
         {
@@ -196,15 +212,16 @@ namespace Tests
             t.Run("tap " + H + "AboutUsBg(Clone) BtnBackClick");
             Assert.False(TestHost.Active(H + "AboutUsBg(Clone)"));
 
-            t.Run("tap " + Unit + " BtnOpenHelp", "tap " + Help + " ClickArrowRight", "tap " + Help + " ClickArrowRight",
-                "tap " + Help + " ClickArrowRight", "tap " + Help + " ClickArrowRight");
+            // The arrows themselves, as the README gives them: a press past the first or last page is refused (issue 14 item 2).
+            t.Run("tap " + Unit + " BtnOpenHelp", "tap " + Learn + "ArrowLeft ClickArrowLeft");
+            for (int i = 0; i < 5; i++) t.Run("tap " + Learn + "ArrowRight ClickArrowRight");
             Assert.True(TestHost.Active(Learn + "Image5") && TestHost.Active(Learn + "Dot5") && !TestHost.Active(Learn + "Image4"));
             Assert.True(TestHost.Active(Learn + "ArrowRightGray") && !TestHost.Active(Learn + "ArrowRight") && TestHost.Active(Learn + "ArrowLeft"));
-            t.Run("tap " + Help + " ClickArrowLeft");
+            t.Run("tap " + Learn + "ArrowLeft ClickArrowLeft");
             Assert.True(TestHost.Active(Learn + "Image4") && TestHost.Active(Learn + "ArrowRight") && !TestHost.Active(Learn + "Dot5"));
             t.Run("tap " + Help + " ClickSeniorRaiders");
             Assert.True(TestHost.Active(Raid + "Image1") && TestHost.Active(Raid + "ArrowLeftGrayS") && !TestHost.Active(Learn + "Image4"));
-            for (int i = 0; i < 5; i++) t.Run("tap " + Help + " ClickArrowRightRaiders");
+            for (int i = 0; i < 6; i++) t.Run("tap " + Raid + "ArrowRightS ClickArrowRightRaiders");
             Assert.True(TestHost.Active(Raid + "Image6") && TestHost.Active(Raid + "Dot6") && TestHost.Active(Raid + "ArrowRightGrayS"));
             t.Run("tap " + Help + " ClickClose", "tap " + Unit + " BtnOpenHelp");
             Assert.True(TestHost.Active(Learn + "Image1") && TestHost.Active(Learn + "ArrowLeftGray") && !TestHost.Active(Raid + "Image6"));

@@ -13,11 +13,14 @@ namespace Tests
 {
     public sealed class TestHost : IDisposable
     {
-        public readonly Host Host;
+        public Host Host { get; private set; }
         public readonly StringWriter Output = new StringWriter();
         readonly string dir = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
 
         public TestHost() { Host = new Host(dir, output: Output); }
+
+        /// <summary>Quits and starts the player again on the same data folder, as the app restarts.</summary>
+        public TestHost Restart() { Host.Dispose(); Host = new Host(dir, output: Output); return this; }
 
         /// <summary>Runs commands, one a line.</summary>
         public TestHost Run(params string[] lines)

@@ -205,24 +205,21 @@ namespace Tests
             TestHost.NoExceptions();
         }
 
-        [Fact] // job 5
-        public void IosPurchaseBuysNothingAndAnUnpaidReceiptIsShown()
+        [Fact] // job 5, issue 13: the receipt is checked for the product bought (com02 the term, com01 the stored chapter)
+        public void IosReceiptIsCheckedForTheProductBoughtAndAnUnpaidOneIsShown()
         {
             using var t = Open("13800000000");
-            t.Run("tap IOSIAP BuyProductClick QuestionEveryday.com02");
+            t.Run("tap " + Header + " BtnVIPClick", "wait 1", "tap IOSIAP BuyProductClick QuestionEveryday.com02");
             Assert.Contains("无法购买此商品！请联系客服！", Engine.Log);
-            t.Run("tap " + Header + " BtnVIPClick", "wait 1");
-            PlayerPrefs.SetString("productID", "QuestionEveryday.com02");
-            Player.Host.Find("IOSIAP").SendMessage("ProvideContent", "receipt-1");
-            t.Run("wait 1");
+            t.Run("tap IOSIAP ProvideContent receipt-1", "wait 1");
             Assert.Equal("支付验证失败，未完成支付", Prompt("HomePanal"));
             Assert.False(UserInfoManager.Instance.IsVip());
             Assert.False(ServerVip(t));
             t.Host.Server.AcceptAppleReceipts = true;
-            Player.Host.Find("IOSIAP").SendMessage("ProvideContent", "receipt-2");
-            t.Run("wait 1");
+            t.Run("tap IOSIAP BuyProductClick QuestionEveryday.com01", "tap IOSIAP ProvideContent receipt-2", "wait 1");
             Assert.Equal("支付成功！", Prompt("HomePanal"));
-            Assert.True(UserInfoManager.Instance.IsVip() && HeaderVip(Header) && ServerVip(t));
+            Assert.Contains("\"vip\":1", t.Post("exam/cp/q/exam", "{\"id\":1,\"userId\":" + ConfigXY.UserID + "}"));
+            Assert.False(ServerVip(t));
         }
     }
 }
