@@ -12,14 +12,12 @@ namespace Tests
             Set = H + "SettingBg(Clone)", Img = Set + "/SettingImg/", Nick = H + "EditNicknameBg(Clone)", Opinion = H + "OpinionFeedbackBg(Clone)/OpinionImg",
             Help = H + "HelpDialog(Clone)", Learn = Help + "/HelpBg/LearningprocessManager/", Raid = Help + "/HelpBg/SeniorRaidersManager/";
 
-        /// <summary>Signs in as RecordNumber and PhoneLogin store it (the user/login reply, USER_LVS, ConfigXY.UserID,
-        /// the sound toggles), then loads HomeScene.</summary>
+        /// <summary>Signs in as RecordNumber stores it (the user/login reply, USER_LVS, ConfigXY.UserID), then loads
+        /// HomeScene; the start scene's PhoneLogin has already turned the sound switches on.</summary>
         static TestHost Home(string mobile = "13800000000", string lvs = null)
         {
             var t = new TestHost().SignIn(mobile);
             if (lvs != null) PlayerPrefs.SetString(ConfigXY.USER_LVS, lvs);
-            PlayerPrefs.SetInt("MusicToogle", 1);
-            PlayerPrefs.SetInt("EffectToogle", 1);
             return t.Run("scene HomeScene", "wait 1");
         }
 
