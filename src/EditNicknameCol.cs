@@ -13,6 +13,8 @@ public class EditNicknameCol : MonoBehaviour {
 	public GameObject PromptDialog;
 
 	public EditNicknameDelegate OnEditNickName;
+	// 正在保存的昵称
+	private string savingNickName;
 	// Use this for initialization
 	void Start () {
 	}
@@ -24,6 +26,7 @@ public class EditNicknameCol : MonoBehaviour {
 		// The body holds cusId from ConfigXY.UserID and the new nickname.
 		jsonData["cusId"] = ConfigXY.UserID;
 		jsonData["nickname"] = newNickName;
+		savingNickName = newNickName;
 		// 转换为json字符串
 		string jsonString = jsonData.ToJson();
 		StartCoroutine(vrRequest.IPostData("uefu/info", jsonString, new Request.OnVrContentReady(OnMainContentReady)));
@@ -33,9 +36,9 @@ public class EditNicknameCol : MonoBehaviour {
 		if(jsonResult!=null){
 			BaseReusltModel result = JsonUtility.FromJson<BaseReusltModel> (jsonResult);
 			if(result.code == 0){
-				// The stored nickname is the label text when the reply arrives. OnEditNickName is
-				// called directly, so it must be assigned before saving.
-				UserInfoManager.Instance.updateLoaclUserInfo("nickname",nickNameLabel.text);
+				// The stored nickname is the one sent, whatever the label holds when the reply
+				// arrives. OnEditNickName is called directly, so it must be assigned before saving.
+				UserInfoManager.Instance.updateLoaclUserInfo("nickname",savingNickName);
 				OnEditNickName();
 				BtnCancleClick();
 			}else{

@@ -101,7 +101,7 @@ public class ForgetPassController : MonoBehaviour
         Image images1 = GameObjectPhone[currIndex++].transform.Find("PhoneImg").GetComponent<Image>();
         images1.sprite = Resources.Load("LoginRegistImg/mimakuang_01", typeof(Sprite)) as Sprite;
 
-        if (currIndex < 16)
+        if (currIndex < 17)
         {
             Image images2 = GameObjectPhone[currIndex].transform.Find("PhoneImg").GetComponent<Image>();
             images2.sprite = Resources.Load("LoginRegistImg/mimakuang_02", typeof(Sprite)) as Sprite;
@@ -228,6 +228,8 @@ public class ForgetPassController : MonoBehaviour
     {
         GameObject.Find("GameMusic").GetComponent<AudioFrame>().PlayEffect(EffectName.SoundBg);
         phoneNumber = strString.ToString().Substring(0, 11);
+        // 之前的验证码属于之前的号码
+        verCode = string.Empty;
         print("phoneNumber==========" + phoneNumber);
         Regex reg = new Regex(@"^0{0,1}(13|14|15|17|18)[0-9]{9}$");
         if (!reg.IsMatch(phoneNumber))
@@ -238,6 +240,7 @@ public class ForgetPassController : MonoBehaviour
         else
         {
             //发送验证码，并开始倒计时
+            codeButton.interactable = false;
             PostRquest(phoneNumber);
             StartCoroutine(startTime());
         }
@@ -249,9 +252,9 @@ public class ForgetPassController : MonoBehaviour
     public void onClickNextButton()
     {
         GameObject.Find("GameMusic").GetComponent<AudioFrame>().PlayEffect(EffectName.SoundBg);
-        phoneNumber = strString.ToString().Substring(0, 11);
         code = strString.ToString().Substring(strString.ToString().Length - 6);
-        if (code == verCode && code != string.Empty)
+        // 验证码只对发送时的手机号有效
+        if (code == verCode && code != string.Empty && strString.ToString().Substring(0, 11) == phoneNumber)
         {
             SettingForgetController.phoneNumber = phoneNumber;
             ForgetPassWordBg.gameObject.SetActive(false);
@@ -293,7 +296,7 @@ public class ForgetPassController : MonoBehaviour
             if (TotalTime <= 0)
             {
                 //按钮再点亮
-                codeButton.interactable = true;
+                codeButton.interactable = strString.Length >= 11;
                 timeText.text = "重新发送";
             }
         }

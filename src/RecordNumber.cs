@@ -92,7 +92,7 @@ public static GameObject  addChild(GameObject o , GameObject parent) {
 		Image image = GameObjectPhone [currIndex++].transform.Find ("PhoneImg").GetComponent<Image> ();
 		image.sprite = Resources.Load ("LoginRegistImg/mimakuang_01", typeof(Sprite)) as Sprite;
 
-		if (currIndex < 18) {
+		if (currIndex < 19) {
 			Image image1 = GameObjectPhone [currIndex].transform.Find ("PhoneImg").GetComponent<Image> ();
 			image1.sprite = Resources.Load ("LoginRegistImg/mimakuang_02", typeof(Sprite)) as Sprite;
 		}

@@ -108,7 +108,7 @@ public class RegisterController : MonoBehaviour
         Image bgimg = GameObjectPhone[currIndex++].transform.Find("PhoneImg").GetComponent<Image>();
         bgimg.sprite = Resources.Load("LoginRegistImg/mimakuang_01", typeof(Sprite)) as Sprite;
 
-        if (currIndex < 16)
+        if (currIndex < 17)
         {
             Image bgimg2 = GameObjectPhone[currIndex].transform.Find("PhoneImg").GetComponent<Image>();
             bgimg2.sprite = Resources.Load("LoginRegistImg/mimakuang_02", typeof(Sprite)) as Sprite;
@@ -224,6 +224,8 @@ public class RegisterController : MonoBehaviour
     {
         GameObject.Find("GameMusic").GetComponent<AudioFrame>().PlayEffect(Assets.Scripts.Common.AudioFrame.EffectName.SoundBg);
         phoneNumber = strString.ToString().Substring(0, 11);
+        // 之前的验证码属于之前的号码
+        verCode = string.Empty;
 
         Regex regex = new Regex(@"^0{0,1}(13|14|15|17|18)[0-9]{9}$");
 
@@ -234,6 +236,7 @@ public class RegisterController : MonoBehaviour
         }
         else
         {
+            codeButton.interactable = false;
             PostRquest(phoneNumber);
             StartCoroutine(startTime());
         }
@@ -244,10 +247,10 @@ public class RegisterController : MonoBehaviour
     public void onClickNextButton()
     {
         GameObject.Find("GameMusic").GetComponent<AudioFrame>().PlayEffect(Assets.Scripts.Common.AudioFrame.EffectName.SoundBg);
-        phoneNumber = strString.ToString().Substring(0, 11);
         codeStr = strString.ToString().Substring(strString.ToString().Length - 6);//验证码
 
-        if (codeStr == verCode)
+        // 验证码只对发送时的手机号有效
+        if (codeStr == verCode && strString.ToString().Substring(0, 11) == phoneNumber)
         {
             SettingPassController.phoneNumber = phoneNumber;
             RegisterBg.gameObject.SetActive(false);
@@ -292,7 +295,7 @@ public class RegisterController : MonoBehaviour
             timeText.text = "重新发送(" + TotalTime + "s)";
             if (TotalTime <= 0)
             {
-                codeButton.interactable = true;
+                codeButton.interactable = strString.Length >= 11;
                 timeText.text = "重新发送";
             }
         }

@@ -25,9 +25,9 @@ public class Request{
 		if (www.error == null) {
 			yield return null;
 		}
-		// onReady is called even when the request failed, so callers get whatever body text came
-		// back and must check it themselves.
-		onReady(www.text);
+		// onReady is called even when the request failed, with null, which callers take as a
+		// failure.
+		onReady(www.error == null ? www.text : null);
 	}
 
 
@@ -71,7 +71,7 @@ public class Request{
 			yield return null;
 		}
 			
-		onReady(www.text);
+		onReady(www.error == null ? www.text : null);
 	}
 
 	public IEnumerator TransmitPicture(string urlStr, WWWForm form, OnImageContentReady onReady){

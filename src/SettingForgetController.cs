@@ -107,7 +107,7 @@ public class SettingForgetController : MonoBehaviour {
         Image beforeImg = GameObjectPhone[currIndex++].transform.Find("PhoneImg").GetComponent<Image>();
         beforeImg.sprite = Resources.Load("LoginRegistImg/mimakuang_01", typeof(Sprite)) as Sprite;
 
-        if (currIndex < 15)
+        if (currIndex < 16)
         {
             //当前对象
             Image img = GameObjectPhone[currIndex].transform.Find("PhoneImg").GetComponent<Image>();

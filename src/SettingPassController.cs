@@ -91,7 +91,7 @@ public class SettingPassController : MonoBehaviour
         Image redImg = GameObjectPhone[currIndex++].transform.Find("PhoneImg").GetComponent<Image>();
         redImg.sprite = Resources.Load("LoginRegistImg/mimakuang_01", typeof(Sprite)) as Sprite;
 
-        if (currIndex < 15)
+        if (currIndex < 16)
         {
             Image whiteImg = GameObjectPhone[currIndex].transform.Find("PhoneImg").GetComponent<Image>();
             whiteImg.sprite = Resources.Load("LoginRegistImg/mimakuang_02", typeof(Sprite)) as Sprite;

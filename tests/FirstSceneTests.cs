@@ -133,6 +133,9 @@ namespace Tests
         {
             using var t = Open().Run("tap " + L + " clickRegister");
             string code = SendCode(t, R, "13800000000");
+            t.Run(Keys(R, "x1" + code)).Run("tap " + R + "nextButton onClickNextButton");   // another number than the code's
+            Assert.True(TestHost.Active(R));
+            t.Run(Keys(R, "xxxxxxx0"));
             t.Run(Keys(R, code == "999999" ? "999998" : "999999")).Run("tap " + R + "nextButton onClickNextButton");
             Assert.True(TestHost.Active(R));
             Assert.Equal("请输入正确的验证码", Prompt(R));
@@ -148,7 +151,10 @@ namespace Tests
         public void ForgottenPasswordIsResetWithCodeThenSignIn()
         {
             using var t = Open().Run("tap " + L + " clickForgetPassWord");
-            WithCode(t, F, "13800000000");
+            string code = SendCode(t, F, "13800000000");
+            t.Run(Keys(F, "x1" + code)).Run("tap " + F + "nextButton onClickNextButton");   // another number than the code's
+            Assert.Equal("请输入正确的验证码", Prompt(F));
+            t.Run(Keys(F, "xxxxxxx0" + code)).Run("tap " + F + "nextButton onClickNextButton");
             Assert.True(TestHost.Active(FP));
             t.Run(Keys(FP, "1111222211112222")).Run("tap " + FP + "startButton onClickStartForget", "wait 0.2");
             Assert.True(TestHost.Active(L) && !TestHost.Active(FP));
@@ -175,6 +181,12 @@ namespace Tests
             Assert.False(TestHost.Active(G + "BtnCanel"));
             t.Run("toggle " + G + "GradeGroup/Grades/ImageSwitchGrade2 on", "toggle " + G + "TermGroup/Terms/ImageSwitchTerm2 on");
             Assert.True(TestHost.Active(G + "GradeGroup/Grades/ImageSwitchGrade2/Selected") && !TestHost.Active(G + "GradeGroup/Grades/ImageSwitchGrade1/Selected"));
+            string api = ConfigXY.ApiUrl;
+            ConfigXY.ApiUrl = api + "missing/";   // the request fails with an error body
+            t.Run("tap " + G + "BtnCommit onClickCommit", "wait 0.3");
+            Assert.Equal("提交失败，请稍后重试！", TestHost.Text("Canvas/PromptDialog(Clone)/PromptImg/DialogText"));
+            TestHost.NoExceptions();
+            ConfigXY.ApiUrl = api;
             t.Run("tap " + G + "BtnCommit onClickCommit", "wait 0.3");
             Assert.Equal("HomeScene", Engine.ActiveScene);
             Assert.Equal("初二", WWW.UnEscapeURL(PlayerPrefs.GetString("userGrade")));
