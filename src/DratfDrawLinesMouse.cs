@@ -55,7 +55,7 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 	void addLine() {
 		VectorLine tmpLine;
 		if (line3D) {
-			tmpLine = new VectorLine ("DrawnLine3D", new List<Vector3>(), tex, useLineWidth, LineType.Continuous,Joins.Weld);
+			tmpLine = new VectorLine ("DrawnLine3D", new List<Vector2>(), tex, useLineWidth, LineType.Continuous,Joins.Weld);
 		}
 		else {
 			tmpLine = new VectorLine ("DrawnLine", new List<Vector2>(), tex, useLineWidth, LineType.Continuous,Joins.Weld);

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class GradeTermController : MonoBehaviour
 {
-    private GameObject gradePrefab;
+    public GameObject gradePrefab;
     public GameObject gridLayoutGrade;
     public GameObject gridLayoutTerm;
     private GameObject gradeGameObject;

@@ -177,6 +177,8 @@ public class TakePictureContro : MonoBehaviour
 
     public void GetPhoto()
     {
+        // Until a camera has opened there is no feed to take a photo from.
+        if (current == -1) return;
         StartCoroutine(GetTexture());
         BtnTake.GetComponent<Button>().interactable = false;
         BtnCanel.SetActive(false);
@@ -257,7 +259,7 @@ public class TakePictureContro : MonoBehaviour
 
     public void ClickCanel()
     {
-        GetCurrent_WebCamTexture().Stop();
+        if (current != -1) GetCurrent_WebCamTexture().Stop();
         gameObject.SetActive(false);
     }
 

@@ -68,9 +68,10 @@ public class UICustomTextGradient : BaseMeshEffect
     /// </summary>
     Color32 CenterColor(Color32 bc, Color32 tc, float time)
     {
-        // The ends are handled first so neither branch below divides by zero.
-        if (center == 0) return bc;
-        if (center == 1) return tc;
+        // The lowest and highest vertices take the end colours, so neither branch below divides by
+        // zero when center is 0 or 1.
+        if (time <= 0) return bc;
+        if (time >= 1) return tc;
         Color32 centerColor = Color32.Lerp(bottomColor, topColor, 0.5f);
         Color32 endColor = tc;
         if (time < this.center)

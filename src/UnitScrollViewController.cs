@@ -89,7 +89,9 @@ public class UnitScrollViewController : MonoBehaviour
         string menuResults = menuData.ToJson();
         //显示加载界面
         StartCoroutine(mRequest.IPostData("chapter/chapterList", menuResults, OnMainContentReady));
-        // This loading overlay is removed in OnMainContentReady.
+        // This loading overlay is removed in OnMainContentReady; a still pending request's overlay
+        // goes now, as its reply would remove only the newest one.
+        Destroy(LoadPref);
         LoadPref = Instantiate(Resources.Load("Prefab/Loading")) as GameObject;
         LoadPref.transform.SetParent(HomePanal.transform,false);
     }

@@ -165,6 +165,9 @@ namespace Tests
             Assert.False(TestHost.Get<Button>(DM + "Btnback").enabled);
             t.Run("tap " + DM + "BtnClear OnClick_BtnClear");
             Assert.Equal(0, mask.childCount);
+            TestHost.Get<DratfDrawLinesMouse>(DM).line3D = true;
+            t.Run("mouse down 100 100", "mouse move 120 100", "mouse move 140 100", "mouse up 140 100");
+            Assert.True(TestHost.Get<Button>(DM + "BtnPrevious").enabled);
             t.Run("tap " + DM + "BtnColse OnClick_BtnColse");
             Assert.False(TestHost.Active(D));
             Assert.True(TestHost.Active(K));
@@ -235,7 +238,11 @@ namespace Tests
         [Fact] // job 6
         public void CameraTakesAgainSwitchesSubmitsAndCancels()
         {
-            using var t = Open(102).Run("open " + U, "open " + C, "wait 0.1");
+            using var t = Open(102).Run("open " + U);
+            TestHost.Find(C).SetActive(true);
+            TestHost.Get<TakePictureContro>(C).GetPhoto(); // pressed before the camera has opened
+            Assert.False(TestHost.Active(C + "ImagePicture"));
+            t.Run("wait 0.1");
             RawImage live = TestHost.Get<RawImage>(C + "RawImgCamTexture");
             Assert.Equal("Back Camera", live.texture.name);
             Assert.Equal("拍答案", TestHost.Text(C + "BtnTake/Text"));

@@ -139,6 +139,11 @@ namespace Tests
             t.Run("type " + Search + "/SearchPages/InputField/Text 圆周率", "tap " + Search + " clickSearchButton", "wait 1");
             Assert.Equal("没有找到相关的知识点", TestHost.Text(Search + "/SearchPages/PromptDialog(Clone)/PromptImg/DialogText"));
             Assert.False(web.shown || TestHost.Active(Search + "/ContentPages"));
+            string api = ConfigXY.ApiUrl;
+            ConfigXY.ApiUrl = api + "gone/"; // a failed request: the server answers 404 with no body
+            t.Run("tap " + Search + " clickSearchButton", "wait 1");
+            ConfigXY.ApiUrl = api;
+            Assert.Equal("获取数据失败，请稍后重试！", TestHost.Text(Search + "/SearchPages/PromptDialog(Clone)/PromptImg/DialogText"));
             t.Run("type " + Search + "/SearchPages/InputField/Text 绝对值", "tap " + Search + " clickSearchButton", "wait 1", "tap " + Search + " onClickBack1");
             Assert.False(web.shown || TestHost.Active(Search));
             TestHost.NoExceptions();

@@ -34,6 +34,11 @@ namespace Tests
             Assert.Equal(new[] { "第一章", "相交线与平行线", "9", "2" }, Texts(Child(Items, 0)));
             Assert.Equal(new[] { "第二章", "实数", "9", "0" }, Texts(Child(Items, 1)));
             Assert.Null(TestHost.Find(H + "Loading(Clone)"));
+            var home = TestHost.Get<UnitScrollViewController>(Unit);
+            home.PostRquest();
+            home.PostRquest(); // asked again while the first is pending
+            t.Run("wait 0.1");
+            Assert.Null(TestHost.Find(H + "Loading(Clone)"));
             TestHost.NoExceptions();
             t.Run("tap " + Items + "/UnitItem(Clone) onUnitClicked", "wait 1");
             Assert.Equal("practicescene", Engine.ActiveScene);
