@@ -68,7 +68,7 @@ public class AnalysisImageCol : MonoBehaviour {
     public 	void BtnReturnClick() {
         _webView.Hide(true, UniWebViewTransitionEdge.None,0.4f);
         GameObject.Find("GameMusic").GetComponent<AudioFrame>().PlayEffect(EffectName.SoundBg);
-        Destroy(_webView);
+        Destroy(_webView.gameObject);
         AnalisisImage.SetActive(false);
     }
 

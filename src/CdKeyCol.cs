@@ -38,8 +38,8 @@ public class CdKeyCol : MonoBehaviour {
 	public GameObject PromptDialog;
 	// Use this for initialization
 	void Start () {
-		// This instance is only the template that the twelve slots below are cloned from.
-		phoneInput = Instantiate(Resources.Load("Prefab/PhoneImgBg")) as GameObject;
+		// The prefab is only the template that the twelve slots below are cloned from.
+		phoneInput = Resources.Load("Prefab/PhoneImgBg") as GameObject;
 		for (int i = 0; i < 12; i++) {
 			var gameObjectPhone = addChild(phoneInput, horizontalLayoutCdKey);
 			GameObjectPhone.Add(gameObjectPhone);
@@ -141,7 +141,8 @@ public class CdKeyCol : MonoBehaviour {
 	/// Keys 0–9 add a digit and -1 deletes one. Any other value only plays the sound.
 	/// </summary>
 	public void BtnKey(int key){
-		GameObject.Find("GameMusic").GetComponent<AudioFrame>().PlayEffect(EffectName.SoundBg);
+		// -1 plays its sound in onClickDelete.
+		if(key != -1) GameObject.Find("GameMusic").GetComponent<AudioFrame>().PlayEffect(EffectName.SoundBg);
 		switch (key) {
 		case 0:
 		case 1:

@@ -62,6 +62,9 @@ public class CouponsUsingCol : MonoBehaviour {
 			{
 				Destroy(horizontalLayout.transform.GetChild(i).gameObject);
 			}
+			// The new tiles start unchecked, so the checked coupon and its price go with the old ones.
+			usingCoupons = null;
+			PaymentText.text = string.Format("￥{0} 支付", amount);
 			List<CouponsInfo> couponsList = new List<CouponsInfo>();
 			// Only 0 selects chapter coupons; every other type value falls through to the term
 			// list.

@@ -62,6 +62,7 @@ public class DraftImageCol : MonoBehaviour {
 		tex.Compress(false);
 		// Each capture overwrites the same file.
 		System.IO.File.WriteAllBytes(Application.persistentDataPath + "/screencapture.png", imagebytes);
+		Destroy(tex);
 	}
 
 }

@@ -240,7 +240,9 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 	}
 	private void DrawPrevious(){
 		Debug.Log ("-----------OnClick_BtnPrevious------------------------");	
-		// Needs at least one stroke. The undo button is disabled whenever the list is empty.
+		// Needs at least one stroke. The undo button is disabled only once this has run, so a second
+		// press within 0.1s finds the list empty and does nothing.
+		if (viectorLines.Count == 0) return;
 		revokeLines.Add (viectorLines[viectorLines.Count-1]);
 		viectorLines.RemoveAt (viectorLines.Count - 1);
 		Destroy (mask.transform.GetChild (mask.transform.childCount - 1).gameObject);

@@ -19,11 +19,11 @@ public class EasingDemoCol : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		elapsed += Time.deltaTime;
-		// The bounds are strict, so the scale keeps its last sampled value. With duration 1 and a
-		// final frame at 0.98, it stays near 0.989 rather than 1.
-		if (elapsed > delay && elapsed < delay + duration) {  // only update transform if we are in animation
+		// The frame that steps past the end still runs, with the time held at duration, so the
+		// scale ends exactly at one.
+		if (elapsed > delay && elapsed - Time.deltaTime < delay + duration) {  // only update transform if we are in animation
 			Vector3 v3 = new Vector3 ();
-			float t = elapsed - delay;
+			float t = Mathf.Min (elapsed - delay, duration);
 			v3.x = easing (t, source.x, delta.x, duration);
 			v3.y = easing (t, source.y, delta.y, duration);
 			v3.z = easing (t, source.z, delta.z, duration); 

@@ -32,12 +32,12 @@ public class PromptDialogCol : MonoBehaviour
     void Update()
     {
         elapsed += Time.deltaTime;
-        // Both bounds are open, so scaling stops at the last frame inside the window, not exactly
-        // at source + delta.
-        if (elapsed > delay && elapsed < delay + duration)
+        // The frame that steps past the window still runs, with the time held at duration, so
+        // scaling ends exactly at source + delta.
+        if (elapsed > delay && elapsed - Time.deltaTime < delay + duration)
         {
             Vector3 value = new Vector3();
-            float timePass = elapsed - delay;
+            float timePass = Mathf.Min(elapsed - delay, duration);
             value.x = easing(timePass, source.x, delta.x, duration);
             value.y = easing(timePass, source.y, delta.y, duration);
             value.z = easing(timePass, source.z, delta.z, duration);

@@ -154,11 +154,11 @@ public class SearchKonwledge : MonoBehaviour
 
     private UniWebView CreateWebView()
     {
-        var webViewGameObject = new GameObject("WebView");
         if (_webView != null)
         {
             return _webView;
         }
+        var webViewGameObject = new GameObject("WebView");
 
         var webView = webViewGameObject.AddComponent<UniWebView>();
         webView.toolBarShow = true;

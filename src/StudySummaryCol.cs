@@ -79,7 +79,7 @@ public class StudySummaryCol : MonoBehaviour {
         #region 播放声音
         GameObject.Find("GameMusic").GetComponent<Assets.Scripts.Common.AudioFrame.Core.AudioFrame>().PlayEffect(Assets.Scripts.Common.AudioFrame.EffectName.SoundBg);
         #endregion
-        if (studySummaryResult.data.needExamAndTests!=null)
+        if (studySummaryResult != null && studySummaryResult.data != null && studySummaryResult.data.needExamAndTests!=null)
         {
             if (studySummaryResult.data.needExamAndTests.Length-1>exmIndex)
             {
@@ -99,6 +99,8 @@ public class StudySummaryCol : MonoBehaviour {
         #region 播放声音
         GameObject.Find("GameMusic").GetComponent<Assets.Scripts.Common.AudioFrame.Core.AudioFrame>().PlayEffect(Assets.Scripts.Common.AudioFrame.EffectName.SoundBg);
         #endregion
+        // exmIndex stays -1 until a summary with exams to practise has arrived.
+        if (exmIndex == -1) return;
         if (OpenExmPopBg == null)
         {
             OpenExmPopBg = Instantiate(Resources.Load("Prefab/OpenExmPopBg"))as GameObject;

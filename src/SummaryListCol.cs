@@ -68,8 +68,8 @@ public class SummaryListCol : MonoBehaviour
     }
 
     /// <summary>
-    /// Called when the chapter list request finishes; a null result leaves the view empty and both
-    /// arrows disabled.
+    /// Called when the chapter list request finishes; a null result or a list without chapters
+    /// leaves the view empty and both arrows disabled.
     /// </summary>
     private void OnMainUnitContentReady(string jsonResult)
     {
@@ -78,6 +78,8 @@ public class SummaryListCol : MonoBehaviour
             return;
 
         unityList = JsonUtility.FromJson<UnitListArray>(jsonResult);
+        if (unityList.data.Length == 0)
+            return;
 
         // Each new chapter list always starts from the first chapter.
         currIndex = 0;

@@ -220,6 +220,7 @@ public class TakePictureContro : MonoBehaviour
 
             //应用修改  
             nTexture.Apply();
+            Destroy(mTexture);
             mTexture = nTexture;
         }
 
@@ -285,10 +286,13 @@ public class TakePictureContro : MonoBehaviour
     }
 
     /// <summary>
-    /// Resumes the paused feed and restores the buttons to the taking state.
+    /// Lets the taken photo go (each take makes a new texture and sprite), resumes the paused feed
+    /// and restores the buttons to the taking state.
     /// </summary>
     public void ClickAgain()
     {
+        Destroy(PictureContent.sprite.texture);
+        Destroy(PictureContent.sprite);
         WebCamTexture webCamTexture = GetCurrent_WebCamTexture();
         webCamTexture.Play();
         ImagePicture.SetActive(false);
