@@ -177,6 +177,8 @@ public class TakePictureContro : MonoBehaviour
 
     public void GetPhoto()
     {
+        // Until a camera has opened there is no feed to take a photo from.
+        if (current == -1) return;
         StartCoroutine(GetTexture());
         BtnTake.GetComponent<Button>().interactable = false;
         BtnCanel.SetActive(false);
@@ -218,6 +220,7 @@ public class TakePictureContro : MonoBehaviour
 
             //应用修改  
             nTexture.Apply();
+            Destroy(mTexture);
             mTexture = nTexture;
         }
 
@@ -257,7 +260,7 @@ public class TakePictureContro : MonoBehaviour
 
     public void ClickCanel()
     {
-        GetCurrent_WebCamTexture().Stop();
+        if (current != -1) GetCurrent_WebCamTexture().Stop();
         gameObject.SetActive(false);
     }
 
@@ -283,10 +286,13 @@ public class TakePictureContro : MonoBehaviour
     }
 
     /// <summary>
-    /// Resumes the paused feed and restores the buttons to the taking state.
+    /// Lets the taken photo go (each take makes a new texture and sprite), resumes the paused feed
+    /// and restores the buttons to the taking state.
     /// </summary>
     public void ClickAgain()
     {
+        Destroy(PictureContent.sprite.texture);
+        Destroy(PictureContent.sprite);
         WebCamTexture webCamTexture = GetCurrent_WebCamTexture();
         webCamTexture.Play();
         ImagePicture.SetActive(false);
