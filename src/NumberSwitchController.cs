@@ -69,8 +69,11 @@ public class NumberSwitchController {
 				break;
 			}
 			
-			// The rest is re-parsed as int, so zeros after the lead digit are dropped; for
-			// example, 23 gives 二十 then 三.
+			// The rest is re-parsed as int, so zeros after the lead digit are dropped and read as
+			// 零; for example, 23 gives 二十 then 三, and 105 gives 一百, 零, then 五.
+			if (numberStr [1] == '0' && int.Parse (numberStr.Substring (1, numberStr.Length - 1)) != 0) {
+				result += "零";
+			}
 			result += NumberToChinese (int.Parse (numberStr.Substring (1, numberStr.Length - 1)));
 		}
 		return result;

@@ -83,13 +83,13 @@ public class SearchKonwledge : MonoBehaviour
         StartCoroutine(request.IPostData("qst/ai/q", data1, OnMainContentReady));
     }
     /// <summary>
-    /// A null or empty result means the request itself failed. Otherwise only code 0 switches
-    /// pages, and any other code shows the server's message.
+    /// A null result means the request itself failed. Otherwise only code 0 switches pages, and any
+    /// other code shows the server's message.
     /// </summary>
     private void OnMainContentReady(string jsonResult)
     {
         print("----------------------------------" + jsonResult);
-        if (!string.IsNullOrEmpty(jsonResult))
+        if (jsonResult != null)
         {
             QueryKnowledgeResult data = JsonUtility.FromJson<QueryKnowledgeResult>(jsonResult);
             if (data.code == 0)

@@ -268,6 +268,12 @@ namespace Tests
             Assert.Equal(2 * 14 + 2, v[8].position.x);
             Assert.Equal(new Color32(0, 0, 0, 255), v[0].color);
             Assert.Equal(new Color32(255, 255, 255, 255), v[1].color);
+            TestHost.Get<UICustomTextGradient>(S + "Title").center = 0;   // the centre slider at one end
+            TestHost.Get<Text>(S + "Title").text = "数学";
+            t.Run("wait 0.1");
+            v = TestHost.Get<Text>(S + "Title").vertices;
+            Assert.Equal(new Color32(0, 0, 0, 255), v[0].color);
+            Assert.Equal(new Color32(255, 255, 255, 255), v[1].color);
             Assert.Equal(new[] { 1f, 0.75f, 0f }, TestHost.Get<MeshFilter>("Planet").mesh.uv.Select(u => u.x));
             t.Run("tap Navigator NavigateTo 1");
             Assert.Equal("HomeScene", Engine.ActiveScene);

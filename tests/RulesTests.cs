@@ -12,7 +12,7 @@ namespace Tests
         [InlineData(10, "十")]
         [InlineData(15, "十五")]
         [InlineData(23, "二十三")]
-        [InlineData(105, "一百五")]
+        [InlineData(105, "一百零五")]
         public void NumberToChineseReadsChapterNumbers(int n, string expected)
         {
             Assert.Equal(expected, NumberSwitchController.NumberToChinese(n));
