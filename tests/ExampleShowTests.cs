@@ -1,4 +1,4 @@
-// The example lesson (ExampleShow, issue 9): jobs 1-6 through the scene, entered as the exam pop-up
+// The example lesson (ExampleShow) through the scene, entered as the exam pop-up
 // enters it, signed in as seeded user 1 (stars 101:3 102:2 103:1, 350 exp, 300 gold).
 using System.IO;
 using System.Linq;
@@ -51,7 +51,7 @@ namespace Tests
         static MediaPlayerCtrl Video() { return TestHost.Get<MediaPlayerCtrl>("VideoManager"); }
         static float Stars() { return TestHost.Get<Slider>(P + "StarBar/StarSlider").value; }
 
-        [Fact] // job 1
+        [Fact]
         public void VideoPlaysWithControlsThatHideAndItsEndOpensTheSummary()
         {
             using var t = Open(102, video: 20);
@@ -80,7 +80,7 @@ namespace Tests
             Assert.Equal("SoundThirdStep", Effect());
         }
 
-        [Fact] // job 2
+        [Fact]
         public void SummaryIsSentThenTheFourthStepLeadsToTheExercises()
         {
             using var t = Open(102).Run("wait 1", "type " + S + "TextQuesion 符号容易错", "type " + S + "TextLearn 数轴", "type " + S + "TextRevelation 先定符号",
@@ -111,7 +111,7 @@ namespace Tests
             Assert.True(Video().isPlaying);
         }
 
-        [Fact] // job 3
+        [Fact]
         public void KeypadAnswersMoveOnAndRightOnesLightStars()
         {
             using var t = ToExercises(Open(102));
@@ -147,7 +147,7 @@ namespace Tests
             Assert.Equal("", got);
         }
 
-        [Fact] // job 4
+        [Fact]
         public void DraftPadDrawsUndoesRedoesClearsClosesAndCommits()
         {
             using var t = ToExercises(Open(102)).Run("tap " + K + "HandWrite BtnKeyBoardClick 12");
@@ -179,7 +179,7 @@ namespace Tests
             Assert.Equal(0, Stars());
         }
 
-        [Fact] // job 5
+        [Fact]
         public void PassShowsTheResultStoresTotalsStepsTheAnalysisAndContinues()
         {
             using var t = Keys(ToExercises(Open(104)), "19=5=8=");
@@ -235,7 +235,7 @@ namespace Tests
             Assert.False(Video().isPlaying);
         }
 
-        [Fact] // job 6
+        [Fact]
         public void CameraTakesAgainSwitchesSubmitsAndCancels()
         {
             using var t = Open(102).Run("open " + U);

@@ -1,5 +1,5 @@
-// FirstScene (issue 4) through the player: start screen, sign-in, register, forgotten password,
-// grade window, back buttons, sound, prompt and effects; issue 10 items 4 and 5.
+// FirstScene through the player: start screen, sign-in, register, forgotten password,
+// grade window, back buttons, sound, prompt and effects.
 using System.Linq;
 using System.Text.RegularExpressions;
 using Assets.Scripts.AudioLoadFrame;
@@ -43,7 +43,7 @@ namespace Tests
         static string Prompt(string win) { return TestHost.Active(win + "PromptDialog(Clone)") ? TestHost.Text(win + "PromptDialog(Clone)/PromptImg/DialogText") : null; }
         static string Boxes(string win) { return string.Concat(TestHost.Find(win + "horizontalLayoutPhone").GetComponentsInChildren<Text>(true).Select(x => x.text)); }
 
-        [Fact] // job 1
+        [Fact]
         public void StartScreenOffersLoginThenStudyOnceSignedIn()
         {
             using var t = new TestHost();
@@ -56,7 +56,7 @@ namespace Tests
             Assert.Equal("HomeScene", Engine.ActiveScene);
         }
 
-        [Fact] // job 2
+        [Fact]
         public void KnownUserSignsInWithProfileAndLevels()
         {
             using var t = SignIn(Open(), "13800000000", "12345678");
@@ -82,7 +82,7 @@ namespace Tests
             Assert.False(TestHost.Get<Button>(L + "loginButton").enabled);
         }
 
-        [Fact] // job 3
+        [Fact]
         public void WeChatAndQQSignInThroughShareSdk()
         {
             using var t = Open().Run("tap " + L + " OnBtnWeChatClick", "wait 0.2");
@@ -98,7 +98,7 @@ namespace Tests
             Assert.Contains("QQ用户", PlayerPrefs.GetString("userInfo"));
         }
 
-        [Fact] // job 4
+        [Fact]
         public void RegisterWithCodeThenSignIn()
         {
             using var t = Open().Run("tap " + L + " clickRegister");
@@ -147,7 +147,7 @@ namespace Tests
             Assert.True(TestHost.Active(P));
         }
 
-        [Fact] // job 5
+        [Fact]
         public void ForgottenPasswordIsResetWithCodeThenSignIn()
         {
             using var t = Open().Run("tap " + L + " clickForgetPassWord");
@@ -162,7 +162,7 @@ namespace Tests
             Assert.Equal("HomeScene", Engine.ActiveScene);
         }
 
-        [Fact] // issue 10 item 4
+        [Fact]
         public void ForgottenPasswordPromptShowsInItsOwnWindow()
         {
             using var t = Open().Run("tap " + L + " clickForgetPassWord");
@@ -173,7 +173,7 @@ namespace Tests
             Assert.Equal("该手机号未注册", Prompt(FP));
         }
 
-        [Fact] // job 6
+        [Fact]
         public void FirstGradeChoiceUpdatesAccountAndLoadsHome()
         {
             using var t = SignIn(Open(), "13800000001", "12345678").Run("wait 0.1");
@@ -203,7 +203,7 @@ namespace Tests
             Assert.False(w.activeSelf);
         }
 
-        [Fact] // job 7
+        [Fact]
         public void BackButtonsReturnAndClearTheirKeypads()
         {
             using var t = Open().Run(Keys(L, "138")).Run("tap " + L + "closeLogin CanelLogin");
@@ -220,7 +220,7 @@ namespace Tests
             Assert.True(TestHost.Active(L) && !TestHost.Active(F) && Boxes(F) == "");
         }
 
-        [Fact] // job 8
+        [Fact]
         public void MusicLoopsAndEffectsPlayUnlessStoredOff()
         {
             using var t = new TestHost();
@@ -236,7 +236,7 @@ namespace Tests
             Assert.True(audio.clip.name == "MainBg" && !audio.isPlaying && audio.lastOneShot == null);
         }
 
-        [Fact] // job 9
+        [Fact]
         public void PromptBouncesInAndHidesAfterThreeSeconds()
         {
             using var t = SignIn(Open(), "13800000000", "00000000");
@@ -251,7 +251,7 @@ namespace Tests
             Assert.Null(Prompt(L));
         }
 
-        [Fact] // issue 10 item 5
+        [Fact]
         public void LogoSwingsAtRadiusBelowItsPivot()
         {
             using var t = new TestHost().Run("wait 0.3");
@@ -260,7 +260,7 @@ namespace Tests
             Assert.True(p.y < 0 && p.x != 0);
         }
 
-        [Fact] // job 10
+        [Fact]
         public void TitlePlanetAndNavigatorEffects()
         {
             using var t = new TestHost();

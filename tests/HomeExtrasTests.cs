@@ -1,5 +1,5 @@
-// HomeScene's study summary, coupons, knowledge search and summary review (issue 6) and the summary
-// review's term (issue 10, item 3), through the scene as the player sets it up.
+// HomeScene's study summary, coupons, knowledge search and summary review, and the summary
+// review's term, through the scene as the player sets it up.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;

@@ -1,4 +1,4 @@
-// HomeScene (issue 5) and its level bar (issue 10, item 1), through the scene as the player sets it up.
+// HomeScene and its level bar, through the scene as the player sets it up.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -125,7 +125,7 @@ namespace Tests
             TestHost.NoExceptions();
         }
 
-        [Fact] // issue 14 item 1: PhoneLogin.Start turns the switches on only while no choice is stored
+        [Fact] // PhoneLogin.Start turns the switches on only while no choice is stored
         public void SoundEffectsSwitchedOffStayOffAfterARestart()
         {
             using var t = new TestHost().SignIn();
@@ -215,7 +215,7 @@ namespace Tests
             t.Run("tap " + H + "AboutUsBg(Clone) BtnBackClick");
             Assert.False(TestHost.Active(H + "AboutUsBg(Clone)"));
 
-            // The arrows themselves, as the README gives them: a press past the first or last page is refused (issue 14 item 2).
+            // The arrows themselves, as the README gives them: a press past the first or last page is refused.
             t.Run("tap " + Unit + " BtnOpenHelp", "tap " + Learn + "ArrowLeft ClickArrowLeft");
             for (int i = 0; i < 5; i++) t.Run("tap " + Learn + "ArrowRight ClickArrowRight");
             Assert.True(TestHost.Active(Learn + "Image5") && TestHost.Active(Learn + "Dot5") && !TestHost.Active(Learn + "Image4"));

@@ -1,4 +1,4 @@
-// The practice path (practicescene): jobs 1-4 of issue 8 and issue 10 item 2, signed in as a seeded user.
+// The practice path (practicescene), signed in as a seeded user.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -45,7 +45,7 @@ namespace Tests
             Assert.Equal(new[] { false, false, false }, Stars(4));
         }
 
-        [Fact] // issue 10 item 2
+        [Fact]
         public void ExamDoneWithThreeStarsShowsThreeStars()
         {
             using var t = Open("13800000000", 1);

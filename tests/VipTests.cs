@@ -1,4 +1,4 @@
-// VIP purchase, coupons at payment, redeem codes, iOS purchase: jobs 1-5 of issue 7 and issue 10 item 6,
+// VIP purchase, coupons at payment, redeem codes, iOS purchase,
 // signed in as a seeded user.
 using System.Linq;
 using UnityEngine;
@@ -45,7 +45,7 @@ namespace Tests
         }
 
 
-        [Fact] // job 1
+        [Fact]
         public void HeaderVipButtonShowsTheCourseAndItsPricesAndPayOpensThePickerWithTheAmount()
         {
             using var t = Open("13800000000");
@@ -68,7 +68,7 @@ namespace Tests
             Assert.Equal("初一下学期VIP", TestHost.Text(Vip + "/BuyVIPPanel/TermInfo/TermNameText"));
         }
 
-        [Fact] // job 2
+        [Fact]
         public void WeChatPayAnswersUnpaidAndOnlyATestsOwnCallPays()
         {
             using var t = Open("13800000000");
@@ -101,7 +101,7 @@ namespace Tests
             Assert.Equal("您已是该课程的VIP", Prompt("HomePanal"));
         }
 
-        [Fact] // job 2: the coupons of the purchase's kind, amount × rate
+        [Fact] // the coupons of the purchase's kind, amount × rate
         public void PickerListsCouponsOfThePurchasesKindAndChargesAmountTimesRate()
         {
             using var t = Open("13800000000", "practicescene");
@@ -127,7 +127,7 @@ namespace Tests
             TestHost.NoExceptions();
         }
 
-        [Fact] // job 3, issue 10 item 6
+        [Fact]
         public void RedeemCodeFromTheHomeSceneMakesTheUserVipAndClosesThePanels()
         {
             using var t = Open("13800000000");
@@ -144,7 +144,7 @@ namespace Tests
             TestHost.NoExceptions();
         }
 
-        [Fact] // job 3: the keypad and the server's refusals
+        [Fact] // the keypad and the server's refusals
         public void KeypadTakesTwelveDigitsAndSpentOrUnknownCodesShowTheServersMessage()
         {
             using var t = Open("13800000000");
@@ -175,7 +175,7 @@ namespace Tests
             TestHost.NoExceptions();
         }
 
-        [Fact] // job 3 on the chapter panel
+        [Fact]
         public void RedeemCodeOnTheChapterPanelUnlocksTheChapterAndThePathFollows()
         {
             using var t = Open("13800000000", "practicescene");
@@ -192,7 +192,7 @@ namespace Tests
             TestHost.NoExceptions();
         }
 
-        [Fact] // job 4
+        [Fact]
         public void CouponBoughtInTheStoreOpenedFromThePickerShowsInThePicker()
         {
             using var t = Open("13800000000");
@@ -205,7 +205,7 @@ namespace Tests
             TestHost.NoExceptions();
         }
 
-        [Fact] // job 5, issue 13: the receipt is checked for the product bought (com02 the term, com01 the stored chapter)
+        [Fact] // the receipt is checked for the product bought (com02 the term, com01 the stored chapter)
         public void IosReceiptIsCheckedForTheProductBoughtAndAnUnpaidOneIsShown()
         {
             using var t = Open("13800000000");
