@@ -56,7 +56,7 @@ public class CdKeyCol : MonoBehaviour {
 
 		if (o != null && parent != null)
 		{
-			var instance = GameObject.Instantiate(o) as GameObject;
+			var instance = GameObject.Instantiate(o);
 			instance.transform.SetParent(parent.transform, false);
 			instance.transform.localPosition = Vector3.zero;
 			instance.transform.localScale = Vector3.one;

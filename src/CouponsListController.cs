@@ -113,7 +113,7 @@ public class CouponsListController : MonoBehaviour {
 	public static GameObject addChild(GameObject o,GameObject parent){
 
 		if (o != null && parent != null) {
-			var instance = GameObject.Instantiate (o) as GameObject;
+			var instance = GameObject.Instantiate(o);
 			instance.transform.SetParent (parent.transform, false);
 			instance.transform.localPosition = Vector3.zero;
 			instance.transform.localScale = Vector3.one;

@@ -40,7 +40,7 @@ public class GradeTermController : MonoBehaviour
             return null;
         }
 
-        GameObject go = (GameObject)GameObject.Instantiate(o);
+        GameObject go = GameObject.Instantiate(o);
         go.transform.SetParent(parent.transform, false);
         go.transform.localPosition = Vector3.zero;
         go.transform.localScale = Vector3.one;

@@ -98,7 +98,7 @@ public class MyCouponsListController : MonoBehaviour {
 		{	
 			return null;
 		}
-		GameObject child =  GameObject.Instantiate(o) as GameObject;
+		GameObject child =  GameObject.Instantiate(o);
 		// Passing false keeps the prefab's local transform instead of preserving world position;
 		// position and scale are then reset.
 		child.transform.SetParent(parent.transform,false);

@@ -82,9 +82,9 @@ public class PracticeListController : MonoBehaviour
             start3.gameObject.SetActive(true);
             noDoneImg.gameObject.SetActive(false);
             vipImg.gameObject.SetActive(false);
-            start1.isOn = starCount > 0 ? true : false;
-            start2.isOn = starCount > 1 ? true : false;
-            start3.isOn = starCount > 2 ? true : false;
+            start1.isOn = starCount > 0;
+            start2.isOn = starCount > 1;
+            start3.isOn = starCount > 2;
         }
         else
         {

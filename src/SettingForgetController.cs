@@ -77,7 +77,7 @@ public class SettingForgetController : MonoBehaviour {
         {
             return null;
         }
-        GameObject obj = GameObject.Instantiate(o) as GameObject;
+        GameObject obj = GameObject.Instantiate(o);
         //设置父对象  SetParent(要绑定的父容器, 是否描述世界坐标)  重置对象的位置  缩放
         obj.transform.SetParent(parent.transform, false);
 

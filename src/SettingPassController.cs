@@ -66,7 +66,7 @@ public class SettingPassController : MonoBehaviour
         {
             return null;
         }
-        GameObject go = GameObject.Instantiate(o) as GameObject;
+        GameObject go = GameObject.Instantiate(o);
         go.transform.SetParent(parent.transform, false);
         go.transform.localPosition = Vector3.zero;
         go.transform.localScale = Vector3.one;

@@ -191,7 +191,7 @@ public class SummaryListCol : MonoBehaviour
         {
             return null;
         }
-        GameObject go = UnityEngine.GameObject.Instantiate(chaildObject) as GameObject;
+        GameObject go = UnityEngine.GameObject.Instantiate(chaildObject);
         go.transform.SetParent(parent.transform, false);
         go.transform.localPosition = Vector3.zero;
         go.transform.localScale = Vector3.one;

@@ -151,7 +151,7 @@ public class UnitScrollViewController : MonoBehaviour
         {
             return null;
         }
-        GameObject go = GameObject.Instantiate(o) as GameObject;
+        GameObject go = GameObject.Instantiate(o);
         go.transform.SetParent(parent.transform, false);
         go.transform.localPosition = Vector3.zero;
         go.transform.localScale = Vector3.one;

@@ -102,7 +102,7 @@ public class UserInfoColtroller : MonoBehaviour
         string nickName = "匿名用户";
         if (!ud.nickname.Equals(string.Empty))
         {
-            nickName = ud.nickname.ToString();
+            nickName = ud.nickname;
         }
         else if (!ud.mobile.Equals(string.Empty))
         {

@@ -64,7 +64,7 @@ public class UserSettingCol : MonoBehaviour
         string nickName = "匿名用户";
         if (!ud.nickname.Equals(string.Empty))
         {
-            nickName = ud.nickname.ToString();
+            nickName = ud.nickname;
         }
         else if (!ud.mobile.Equals(string.Empty))
         {
@@ -75,8 +75,8 @@ public class UserSettingCol : MonoBehaviour
 
         // An unset key reads as 0, so both toggles show off until the user changes them. The
         // stored values are 1 for on and -1 for off.
-        isMusicOpen = PlayerPrefs.GetInt("MusicToogle") == 1 ? true : false;
-        iVolumeOpen = PlayerPrefs.GetInt("EffectToogle") == 1 ? true : false;
+        isMusicOpen = PlayerPrefs.GetInt("MusicToogle") == 1;
+        iVolumeOpen = PlayerPrefs.GetInt("EffectToogle") == 1;
         if (!isMusicOpen)
         {
             MusicImg.sprite = Resources.Load("SettingImg/Sound_02", typeof(Sprite)) as Sprite;

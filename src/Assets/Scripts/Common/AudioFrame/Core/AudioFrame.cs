@@ -33,14 +33,14 @@ namespace Assets.Scripts.Common.AudioFrame.Core
                 _musicToggle = true;
             }
             else {
-                _musicToggle = PlayerPrefs.GetInt("MusicToogle") == 1 ? true : false;
+                _musicToggle = PlayerPrefs.GetInt("MusicToogle") == 1;
             }
             if (PlayerPrefs.GetInt("EffectToogle") == 0)
             {
                 _effectToggle = true;
             }
             else {
-                _effectToggle = PlayerPrefs.GetInt("EffectToogle") == 1 ? true : false;
+                _effectToggle = PlayerPrefs.GetInt("EffectToogle") == 1;
             }
            
             _volume = 1;
