@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Assets.Script.AudioFrame;
 using Assets.Scripts.AudioLoadFrame;
 using Assets.Scripts.Common.AudioFrame.AudioInfo;
 using UnityEngine;
@@ -51,7 +52,7 @@ namespace Assets.Scripts.Common.AudioFrame.Core
                 AudioLoad.isAudioLoaded = true;
             }
             
-            PlayMusic("MainBg");
+            PlayMusic(AudioName.MainBg);
         }
 
 
