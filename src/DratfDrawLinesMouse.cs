@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Freehand drawing with the mouse or one finger. Right mouse or a second finger pans every stroke.
-/// Undo moves strokes from viectorLines to revokeLines, and redo moves them back.
+/// Undo moves strokes from vectorLines to revokeLines, and redo moves them back.
 /// </summary>
 public class DratfDrawLinesMouse : MonoBehaviour {
 
@@ -31,7 +31,7 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 
 
 	//MARK -  private varibale
-	private List<VectorLine> viectorLines = new List<VectorLine>();
+	private List<VectorLine> vectorLines = new List<VectorLine>();
 	private List<VectorLine> revokeLines = new List<VectorLine>();
 
 	private Vector2 previousPosition;
@@ -63,7 +63,7 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 
 		tmpLine.drawTransform = transform;
 		// Removal code below assumes each line adds one child under mask, in the same order as
-		// viectorLines.
+		// vectorLines.
 		tmpLine.SetMask(mask);
 		if (useEndCap) {
 			tmpLine.endCap = "RoundCap";
@@ -71,7 +71,7 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 		// Squared so it can be compared with sqrMagnitude without a square root: minPixelMove 5
 		// gives 25.
 		sqrMinPixelMove = minPixelMove*minPixelMove;
-		viectorLines.Add (tmpLine);
+		vectorLines.Add (tmpLine);
 	}
 
 	// Update is called once per frame
@@ -87,7 +87,7 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 				addLine ();
 				previousPosition = GetMousePos ();
 				//points2 is currently seen as our collection of points, so we add the initial mouse position
-				viectorLines[viectorLines.Count-1].points2.Add(mousePos);
+				vectorLines[vectorLines.Count-1].points2.Add(mousePos);
 				canDraw = true;
 				//If the click has dragged the mouse with left button enough distance to count as a drag, then add the tiniest amount of movement
 				//This is good in case the user moves the mouse too fast; if the dragging is done too fast, the sqrMagnitude may not be enough
@@ -97,11 +97,11 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 				//Update the most recent position
 				previousPosition = GetMousePos ();
 				//Another point to add to the mouse
-				viectorLines[viectorLines.Count-1].points2.Add(mousePos);
+				vectorLines[vectorLines.Count-1].points2.Add(mousePos);
 				//Check the number of points to see if we need to cap it
-				int pointsCount = viectorLines[viectorLines.Count-1].points2.Count;
+				int pointsCount = vectorLines[vectorLines.Count-1].points2.Count;
 				//Draws the current points
-				viectorLines[viectorLines.Count-1].Draw();
+				vectorLines[vectorLines.Count-1].Draw();
 				//If we've got too many points, we're capped and can't draw anymore
 				if (pointsCount >= maxPoints)
 				{
@@ -115,12 +115,12 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 			}
 			else if (Input.GetMouseButton (1) && Drag) {
 				//Loop through all points, along with the delta movement:
-				for(int j=0;j<viectorLines.Count;j++){
-					for (int i = 0; i < viectorLines[j].points2.Count; i++) {
-						viectorLines[j].points2[i] = new Vector2 (viectorLines [j].points2 [i].x + mousePos.x - previousPosition.x,
-							viectorLines [j].points2 [i].y + mousePos.y - previousPosition.y);
+				for(int j=0;j<vectorLines.Count;j++){
+					for (int i = 0; i < vectorLines[j].points2.Count; i++) {
+						vectorLines[j].points2[i] = new Vector2 (vectorLines [j].points2 [i].x + mousePos.x - previousPosition.x,
+							vectorLines [j].points2 [i].y + mousePos.y - previousPosition.y);
 					}
-					viectorLines[j].Draw();
+					vectorLines[j].Draw();
 				}
 				//Move our "last position" to the new position for the next time around.
 				previousPosition = GetMousePos();
@@ -128,8 +128,8 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 				Debug.Log ("-----------Input.GetMouseButtonUp(0)------------------------");	
 				// Strokes under 3 points are dropped with their mask child. A press followed by
 				// one move has 2 points and is dropped.
-				if (viectorLines.Count > 0 && viectorLines [viectorLines.Count - 1].points2.Count < 3) {
-					viectorLines.RemoveAt (viectorLines.Count - 1);
+				if (vectorLines.Count > 0 && vectorLines [vectorLines.Count - 1].points2.Count < 3) {
+					vectorLines.RemoveAt (vectorLines.Count - 1);
 					Destroy (mask.transform.GetChild (mask.transform.childCount-1).gameObject);
 				} else {
 					// Keeping a new stroke discards the redo history.
@@ -140,7 +140,7 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 				}
 				Button btnPrevious = BtnPrevious.GetComponent<Button> ();
 				// Undo is enabled only while at least one stroke exists.
-				if (viectorLines.Count > 0) {
+				if (vectorLines.Count > 0) {
 					btnPrevious.enabled = (true);
 					BtnPrevious.sprite = Resources.Load ("Draft/Button_02", typeof(Sprite)) as Sprite;
 				} else {
@@ -157,7 +157,7 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 				addLine ();
 				previousPosition = touch.position;
 				//points2 is currently seen as our collection of points, so we add the initial mouse position
-				viectorLines[viectorLines.Count-1].points2.Add(mousePos);
+				vectorLines[vectorLines.Count-1].points2.Add(mousePos);
 				canDraw = true;
 				//If the click has dragged the mouse with left button enough distance to count as a drag, then add the tiniest amount of movement
 				//This is good in case the user moves the mouse too fast; if the dragging is done too fast, the sqrMagnitude may not be enough
@@ -167,11 +167,11 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 				//Update the most recent position
 				previousPosition = touch.position;
 				//Another point to add to the mouse
-				viectorLines[viectorLines.Count-1].points2.Add(mousePos);
+				vectorLines[vectorLines.Count-1].points2.Add(mousePos);
 				//Check the number of points to see if we need to cap it
-				int pointsCount = viectorLines[viectorLines.Count-1].points2.Count;
+				int pointsCount = vectorLines[vectorLines.Count-1].points2.Count;
 				//Draws the current points
-				viectorLines[viectorLines.Count-1].Draw();
+				vectorLines[vectorLines.Count-1].Draw();
 				//If we've got too many points, we're capped and can't draw anymore
 				if (pointsCount >= maxPoints)
 				{
@@ -180,8 +180,8 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 			}
 			else if (touch.phase == TouchPhase.Canceled ||touch.phase == TouchPhase.Ended ) {
 				Debug.Log ("-----------Input.GetMouseButtonUp(0)------------------------");	
-				if (viectorLines.Count > 0 && viectorLines [viectorLines.Count - 1].points2.Count < 3) {
-					viectorLines.RemoveAt (viectorLines.Count - 1);
+				if (vectorLines.Count > 0 && vectorLines [vectorLines.Count - 1].points2.Count < 3) {
+					vectorLines.RemoveAt (vectorLines.Count - 1);
 					Destroy (mask.transform.GetChild (mask.transform.childCount-1).gameObject);
 				} else {
 					revokeLines.Clear ();
@@ -190,7 +190,7 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 					Btnback.sprite = Resources.Load ("Draft/Button_05", typeof(Sprite)) as Sprite;
 				}
 				Button btnPrevious = BtnPrevious.GetComponent<Button> ();
-				if (viectorLines.Count > 0) {
+				if (vectorLines.Count > 0) {
 					btnPrevious.enabled = (true);
 					BtnPrevious.sprite = Resources.Load ("Draft/Button_02", typeof(Sprite)) as Sprite;
 				} else {
@@ -207,12 +207,12 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 				previousPosition = touch.position;
 			}
 			else if (touch.phase == TouchPhase.Moved)  {
-				for(int j=0;j<viectorLines.Count;j++){
-					for (int i = 0; i < viectorLines[j].points2.Count; i++) {
-						viectorLines[j].points2[i] = new Vector2 (viectorLines [j].points2 [i].x + mousePos.x - previousPosition.x,
-							viectorLines [j].points2 [i].y + mousePos.y - previousPosition.y);
+				for(int j=0;j<vectorLines.Count;j++){
+					for (int i = 0; i < vectorLines[j].points2.Count; i++) {
+						vectorLines[j].points2[i] = new Vector2 (vectorLines [j].points2 [i].x + mousePos.x - previousPosition.x,
+							vectorLines [j].points2 [i].y + mousePos.y - previousPosition.y);
 					}
-					viectorLines[j].Draw();
+					vectorLines[j].Draw();
 				}
 				//Move our "last position" to the new position for the next time around.
 				previousPosition = touch.position;
@@ -242,15 +242,15 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 		Debug.Log ("-----------OnClick_BtnPrevious------------------------");	
 		// Needs at least one stroke. The undo button is disabled only once this has run, so a second
 		// press within 0.1s finds the list empty and does nothing.
-		if (viectorLines.Count == 0) return;
-		revokeLines.Add (viectorLines[viectorLines.Count-1]);
-		viectorLines.RemoveAt (viectorLines.Count - 1);
+		if (vectorLines.Count == 0) return;
+		revokeLines.Add (vectorLines[vectorLines.Count-1]);
+		vectorLines.RemoveAt (vectorLines.Count - 1);
 		Destroy (mask.transform.GetChild (mask.transform.childCount - 1).gameObject);
 		Button btnBack = Btnback.GetComponent<Button>();
 		btnBack.enabled = (true);
 		Btnback.sprite = Resources.Load("Draft/Button_02", typeof(Sprite)) as Sprite;
 		Button btnPrevious = BtnPrevious.GetComponent<Button>();
-		if (viectorLines.Count == 0) {
+		if (vectorLines.Count == 0) {
 			btnPrevious.enabled = (false);
 			BtnPrevious.sprite = Resources.Load("Draft/Button_05", typeof(Sprite)) as Sprite;
 		}
@@ -267,9 +267,9 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 			// was destroyed.
 			addLine ();
 			for(int i =0 ;i<revokeLines[revokeLines.Count-1].points2.Count; i++){
-				viectorLines[viectorLines.Count-1].points2.Add( revokeLines[revokeLines.Count-1].points2[i]);
+				vectorLines[vectorLines.Count-1].points2.Add( revokeLines[revokeLines.Count-1].points2[i]);
 			}
-			viectorLines[viectorLines.Count-1].Draw();
+			vectorLines[vectorLines.Count-1].Draw();
 			revokeLines.RemoveAt (revokeLines.Count - 1);
 			Button btnPrevious = BtnPrevious.GetComponent<Button>();
 			btnPrevious.enabled = (true);
@@ -291,7 +291,7 @@ public class DratfDrawLinesMouse : MonoBehaviour {
 	 */
 	public void OnClick_BtnClear(){
 		revokeLines.Clear ();
-		viectorLines.Clear ();
+		vectorLines.Clear ();
 		// Destroy is deferred, so indexing up to childCount reaches every child.
 		for(int i =0 ;i<mask.transform.childCount; i++){
 			Destroy (mask.transform.GetChild (i).gameObject);

@@ -132,10 +132,10 @@ public class IOSIAP : MonoBehaviour
     }
 
     //购买商品
-    public void BuyProductClick(string priductid)
+    public void BuyProductClick(string productId)
     {
-        product = priductid;
-        PlayerPrefs.SetString("productID", priductid);
+        product = productId;
+        PlayerPrefs.SetString("productID", productId);
         if (!IsProductAvailable()) //产品可用性 
         {
             Debug.Log("无法购买此商品！请联系客服！");
@@ -145,7 +145,7 @@ public class IOSIAP : MonoBehaviour
             productInfo = new List<string>();
             RequstProductInfo("QuestionEveryday.com01\tQuestionEveryday.com02");//得到商品信息
         }
-        BuyProduct(priductid);
+        BuyProduct(productId);
     }
 
 }

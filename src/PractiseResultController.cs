@@ -68,15 +68,14 @@ public class PractiseResultController : MonoBehaviour {
         _StarCount = StarCount;
 
         AnalysisText.text = "看解析";
-        // star_01 is the earned look and star_02 the unearned one, despite the variable order.
-        Sprite PractiseSprite1 = Resources.Load("PractiseImg/star_02", typeof(Sprite)) as Sprite;
-        Sprite PractiseSprite2 = Resources.Load("PractiseImg/star_01", typeof(Sprite)) as Sprite;
+        Sprite unearnedStarSprite = Resources.Load("PractiseImg/star_02", typeof(Sprite)) as Sprite;
+        Sprite earnedStarSprite = Resources.Load("PractiseImg/star_01", typeof(Sprite)) as Sprite;
 
         // Star k lights when StarCount >= k, e.g. 2 stars lights Star1 and Star2 and leaves Star3
         // unearned.
-        Star1Image.sprite = StarCount > 0 ? PractiseSprite2 : PractiseSprite1;
-        Star2Image.sprite = StarCount > 1 ? PractiseSprite2 : PractiseSprite1;
-        Star3Image.sprite = StarCount > 2 ? PractiseSprite2 : PractiseSprite1;
+        Star1Image.sprite = StarCount > 0 ? earnedStarSprite : unearnedStarSprite;
+        Star2Image.sprite = StarCount > 1 ? earnedStarSprite : unearnedStarSprite;
+        Star3Image.sprite = StarCount > 2 ? earnedStarSprite : unearnedStarSprite;
         // Two or more stars plays the win sound, fewer the fail sound; zero stars also refreezes
         // all three animators.
         if (StarCount > 2) {

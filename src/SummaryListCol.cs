@@ -33,7 +33,7 @@ public class SummaryListCol : MonoBehaviour
     public Text SummaryDetail2;
     public Text SummaryDetail3;
 
-    private UnitListArray unityList;
+    private UnitListArray unitList;
     private int currIndex;
 
     //相关key		
@@ -77,15 +77,15 @@ public class SummaryListCol : MonoBehaviour
         if (jsonResult == null)
             return;
 
-        unityList = JsonUtility.FromJson<UnitListArray>(jsonResult);
-        if (unityList.data.Length == 0)
+        unitList = JsonUtility.FromJson<UnitListArray>(jsonResult);
+        if (unitList.data.Length == 0)
             return;
 
         // Each new chapter list always starts from the first chapter.
         currIndex = 0;
-        RequestExams(unityList.data[currIndex].id);
+        RequestExams(unitList.data[currIndex].id);
 
-        if (unityList.data.Length > 1)
+        if (unitList.data.Length > 1)
         {
             BtnRight.GetComponent<Button>().enabled = true;
         }
@@ -206,7 +206,7 @@ public class SummaryListCol : MonoBehaviour
             currIndex--;
             // The label is built from a one-based chapter number, so index 0 reads as chapter one.
             chapterName.text = string.Format("第{0}章", NumberSwitchController.NumberToChinese(currIndex + 1));
-            RequestExams(unityList.data[currIndex].id);
+            RequestExams(unitList.data[currIndex].id);
             if (currIndex == 0)
             {
                 BtnLeft.GetComponent<Button>().enabled = false;
@@ -225,13 +225,13 @@ public class SummaryListCol : MonoBehaviour
     {
         // The right button is disabled on the last index, so it is what keeps currIndex + 1 inside
         // data.
-        if (currIndex < unityList.data.Length)
+        if (currIndex < unitList.data.Length)
         {
             GameObject.Find("GameMusic").GetComponent<AudioFrame>().PlayEffect(EffectName.SoundBg);
             currIndex++;
             chapterName.text = string.Format("第{0}章", NumberSwitchController.NumberToChinese(currIndex + 1));
-            RequestExams(unityList.data[currIndex].id);
-            if (currIndex == unityList.data.Length - 1)
+            RequestExams(unitList.data[currIndex].id);
+            if (currIndex == unitList.data.Length - 1)
             {
                 BtnRight.GetComponent<Button>().enabled = false;
             }

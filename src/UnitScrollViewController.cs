@@ -20,7 +20,7 @@ public class UnitScrollViewController : MonoBehaviour
 
     private GameObject horizontalLayout;
 
-    private UnitListArray unityList;
+    private UnitListArray unitList;
 
     private GameObject StudySummary;
 
@@ -107,7 +107,7 @@ public class UnitScrollViewController : MonoBehaviour
         }
         // JsonUtility fills only the fields declared on UnitListArray. Other keys in the reply are
         // ignored.
-        unityList = JsonUtility.FromJson<UnitListArray>(jsonResult);
+        unitList = JsonUtility.FromJson<UnitListArray>(jsonResult);
         addItem();
     }
 
@@ -119,23 +119,23 @@ public class UnitScrollViewController : MonoBehaviour
         {
             Destroy(horizontalLayout.transform.GetChild(i).gameObject);
         }
-        for (int i = 0; i < unityList.data.Length; i++)
+        for (int i = 0; i < unitList.data.Length; i++)
         {
-            GameObject str = addChild(unitItem, horizontalLayout);
+            GameObject itemObj = addChild(unitItem, horizontalLayout);
             // addChild returns null only when the template or the layout is missing. In that case
             // no item can be added, so the loop stops.
-            if (str == null)
+            if (itemObj == null)
             {
                 break;
             }
-            str.SetActive(true);
+            itemObj.SetActive(true);
             // The chapter label comes from the position i + 1, not from the chapter id. The first
             // entry is always chapter one.
-            string unityNum = string.Format("第{0}章", NumberSwitchController.NumberToChinese(i + 1));
-            string starTotal = string.Format("{0}", unityList.data[i].starCount);
+            string unitNum = string.Format("第{0}章", NumberSwitchController.NumberToChinese(i + 1));
+            string starTotal = string.Format("{0}", unitList.data[i].starCount);
             // A chapter with no userStar entry shows 0 earned stars.
-            string userStarNum = string.Format("{0}", unityList.data[i].userStar != null ? unityList.data[i].userStar.userStarCount : 0);
-            str.GetComponent<UnitListControll>().setUnitValue(unityList.data[i].id, unityNum, unityList.data[i].name, starTotal, userStarNum);
+            string userStarNum = string.Format("{0}", unitList.data[i].userStar != null ? unitList.data[i].userStar.userStarCount : 0);
+            itemObj.GetComponent<UnitListControll>().setUnitValue(unitList.data[i].id, unitNum, unitList.data[i].name, starTotal, userStarNum);
         }
 
     }
@@ -388,9 +388,9 @@ public class UpdateConfigCol : MonoBehaviour
         {
             return;
         }
-        GetShareCoinResult mRequest = JsonUtility.FromJson<GetShareCoinResult>(jsonResult);
-        PlayerPrefs.SetInt("shareAppGetCoin", mRequest.data.shareAppGetCoin);
-        PlayerPrefs.SetInt("shareExampleGetCoin", mRequest.data.shareExampleGetCoin);
+        GetShareCoinResult shareCoinResult = JsonUtility.FromJson<GetShareCoinResult>(jsonResult);
+        PlayerPrefs.SetInt("shareAppGetCoin", shareCoinResult.data.shareAppGetCoin);
+        PlayerPrefs.SetInt("shareExampleGetCoin", shareCoinResult.data.shareExampleGetCoin);
     }
 
 }

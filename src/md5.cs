@@ -9,13 +9,13 @@ public class MD5 : MonoBehaviour
     {
         MD5CryptoServiceProvider provider = new MD5CryptoServiceProvider();
         byte[] bytes = Encoding.UTF8.GetBytes(msg);
-        byte[] buffer2 = provider.ComputeHash(bytes, 0, bytes.Length);
+        byte[] hash = provider.ComputeHash(bytes, 0, bytes.Length);
         provider.Clear();
         string str = string.Empty;
 
-        for (int i = 0; i < buffer2.Length; i++)
+        for (int i = 0; i < hash.Length; i++)
         {
-            str = str + Convert.ToString(buffer2[i], 16).PadLeft(2, '0');
+            str = str + Convert.ToString(hash[i], 16).PadLeft(2, '0');
         }
 
         str = str.PadLeft(32, '0');
