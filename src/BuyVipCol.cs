@@ -104,10 +104,8 @@ public class BuyVipCol : MonoBehaviour
 
     private void openCouponsUsingDialog()
     {
-        int type;
-        int amount;
-        type = getCheckedType();
-        amount = 0;
+        int type = getCheckedType();
+        int amount = 0;
         if (type == 0)
         {
             amount = priceInfoResult.data.unit.amount;

@@ -30,8 +30,7 @@ public class UICustomTextGradient : BaseMeshEffect
         List<UIVertex> vertexList = new List<UIVertex>();
         for (int r = 0; r < count; r++)
         {
-            UIVertex vertex;
-            vertex = new UIVertex();
+            UIVertex vertex = new UIVertex();
             vh.PopulateUIVertex(ref vertex, r);
             vertexList.Add(vertex);
         }
@@ -56,8 +55,7 @@ public class UICustomTextGradient : BaseMeshEffect
         {
             UIVertex ve = vertexList[t];
             //这里控制颜色的渐变
-           Color32 spearsRed = CenterColor(bottomColor, topColor, (ve.position.y - minY) / all);
-            ve.color = spearsRed;
+            ve.color = CenterColor(bottomColor, topColor, (ve.position.y - minY) / all);
             vh.SetUIVertex(ve, t);
         }
     }

@@ -175,8 +175,7 @@ public class UserInfoManager
 	/// </summary>
 	/// <returns>The user data.</returns>
 	public UserData GetUserData(){
-		var userInfo = JsonUtility.FromJson<UserData>(PlayerPrefs.GetString(ConfigXY.USER_INFO));
-		return userInfo;
+		return JsonUtility.FromJson<UserData>(PlayerPrefs.GetString(ConfigXY.USER_INFO));
 	}
 	/// <summary>
 	/// 获取正在学习的课程Id
